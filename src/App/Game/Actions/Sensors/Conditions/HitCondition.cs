@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace App.Game.Actions.Sensors.Conditions
+{
+    public abstract class HitCondition : Condition
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace App.Game.Actions.Traps.Conditions
+{
+    public abstract class ContinueCondition : Condition
+    {
+    }
+}

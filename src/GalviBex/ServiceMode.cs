@@ -1,0 +1,14 @@
+/*
+ * Lists the backend environments a client can choose, with None first.
+ */
+using UnityEngine;
+
+namespace GalviBex {
+	public enum ServiceMode {
+		None,
+		Development,
+		Staging,
+		Production,
+		Local
+	}
+}

@@ -1,0 +1,11 @@
+/*
+ * Audio manager states: Unknown, the zero default, or Quit.
+ */
+namespace JalteTra {
+
+	public enum AudioManagerState {
+		Unknown,
+		
+		Quit,
+	}
+}

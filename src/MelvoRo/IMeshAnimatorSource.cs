@@ -1,0 +1,8 @@
+/*
+ * Provides a MeshAnimation through a read-only Animation property.
+ */
+namespace MelvoRo {
+	public interface IMeshAnimatorSource {
+		MeshAnimation Animation { get; }
+	}
+}

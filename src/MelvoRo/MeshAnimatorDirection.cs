@@ -1,0 +1,9 @@
+/*
+ * Playback direction: Forward, the default, or Reverse.
+ */
+namespace MelvoRo {
+	public enum MeshAnimatorDirection {
+		Forward,
+		Reverse
+	}
+}

@@ -1,0 +1,9 @@
+/*
+ * Frame timing mode: Variable, the default, or Fixed.
+ */
+namespace MelvoRo {
+	public enum MeshAnimatorFramerate {
+		Variable,
+		Fixed
+	}
+}

@@ -1,0 +1,9 @@
+/*
+ * Gradient direction: Horizontal, the default, or Vertical.
+ */
+namespace TalsaVio {
+	public enum GradientOrientation {
+		Horizontal,
+		Vertical
+	}
+}
