@@ -9,6 +9,10 @@ namespace GalviBex {
 		Development,
 		Staging,
 		Production,
-		Local
+		Local,
+
+		Unknown = 0,
+		Debug = 2,
+		Release = 3
 	}
 }

@@ -7,8 +7,8 @@ using Newtonsoft.Json.Serialization;
 
 namespace GalviBex {
 	public class UnderscoreLowerCasePropertyNameContractResolver : DefaultContractResolver {
-		public UnderscoreLowerCasePropertyNameContractResolver() : base(true) { }
-		protected internal override string ResolvePropertyName(string propertyName) {
+		public UnderscoreLowerCasePropertyNameContractResolver() : base() { }
+		protected override string ResolvePropertyName(string propertyName) {
 			return ServiceUtils.PascalToUnderscoreCase(propertyName);
 		}
 	}

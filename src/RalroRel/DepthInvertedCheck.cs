@@ -67,7 +67,7 @@ namespace RalroRel {
 		}
 
 		private void RunCheck() {
-			if(this.State == DepthInvertedCheckState.Null) {
+			if(this.State == DepthInvertedCheckState.Unknown) {
 				this.BeginCheck();
 			} else if(State == DepthInvertedCheckState.Complete) {
 				this.CompleteCheck();

@@ -148,7 +148,7 @@ namespace App.Game.Cameras
                 else if (m_SnapTransform != null) {
                     // Eases with an exponential in-out curve from the start to the target, with
                     // time as a fraction of the duration.
-                    m_SnapTransform.position = SagoEasing.Exponential.EaseInOut(fromPosition, toPosition, Mathf.Clamp(elapsed / duration, 0.0f, 1.0f));
+                    m_SnapTransform.position = CalterelEasing.Exponential.EaseInOut(fromPosition, toPosition, Mathf.Clamp(elapsed / duration, 0.0f, 1.0f));
                     elapsed += Time.deltaTime;
 
                     yield return null;

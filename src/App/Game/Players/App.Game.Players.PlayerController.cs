@@ -324,19 +324,19 @@ namespace App.Game.Players {
 				}
 			}
 			if (m_AnimatorCurrent == m_AnimatorIdle) {
-				if (Disgust >= PlayerDisgust.Disgust1) {
+				if (Disgust >= PlayerDisgust.Mild) {
 					SetAnimatorCurrent(m_AnimatorGross1);
 					m_AnimatorCurrent.Play(0);
 				}
 			}
 			if (m_AnimatorCurrent == m_AnimatorGross1) {
-				if (Disgust >= PlayerDisgust.Disgust2) {
+				if (Disgust >= PlayerDisgust.GonnaHurl) {
 					SetAnimatorCurrent(m_AnimatorGross2);
 					m_AnimatorCurrent.Play(0);
 				}
 			}
 			if (m_AnimatorCurrent == m_AnimatorGross1) {
-				if (Disgust == PlayerDisgust.Relief) {
+				if (Disgust == PlayerDisgust.None) {
 					SetAnimatorCurrent(m_AnimatorGross1Out);
 					m_AnimatorCurrent.Play(0);
 				}
@@ -347,7 +347,7 @@ namespace App.Game.Players {
 				}
 			}
 			if (m_AnimatorCurrent == m_AnimatorGross2) {
-				if (Disgust == PlayerDisgust.Relief) {
+				if (Disgust == PlayerDisgust.None) {
 					SetAnimatorCurrent(m_AnimatorGross2Out);
 					m_AnimatorCurrent.Play(0);
 				}

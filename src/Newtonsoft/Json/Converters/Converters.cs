@@ -4,6 +4,9 @@
  */
 namespace Newtonsoft.Json.Converters {
 
+	internal interface IXmlNode {
+	}
+
 	internal interface IXmlDeclaration : IXmlNode {
 		string Version { get; }
 		string Encoding { get; set; }

@@ -3,6 +3,9 @@
  * property-changing events and adding new items, with the kinds of collection change listed in
  * NotifyCollectionChangedAction.
  */
+using System.Collections.Specialized;
+using System.ComponentModel;
+
 namespace Newtonsoft.Json.ObservableSupport {
 
 	public delegate void AddingNewEventHandler(object sender, AddingNewEventArgs e);
