@@ -1,0 +1,6 @@
+namespace Example {
+	public static class Program {
+		public static void Main() {
+		}
+	}
+}
