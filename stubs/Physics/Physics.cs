@@ -1,7 +1,7 @@
 /*
  * Stand-in for Unity's Physics: gravity, CheckSphere against the colliders' world boxes, and the
  * fixed step the host calls (Simulate): it moves the rigidbodies, then compares every pair of
- * enabled colliders on active objects by their world boxes. As in Unity, a pair with a trigger
+ * enabled colliders on active objects by their shapes (spheres, and boxes by their world boxes). As in Unity, a pair with a trigger
  * reports only when one of the two has a Rigidbody: OnTriggerEnter, OnTriggerStay and OnTriggerExit
  * (with the other collider) to both objects; two solid colliders report only when one has a
  * non-kinematic Rigidbody: OnCollisionEnter (with a Collision) to both when their contact begins.
@@ -32,6 +32,18 @@ namespace UnityEngine {
 			return false;
 		}
 
+		// Spheres by their real shape (a sphere's world box is the cube around it), boxes by their world box.
+		private static bool Overlaps(Collider a, Bounds boundsA, Collider b, Bounds boundsB) {
+			if (a is SphereCollider && b is SphereCollider) {
+				return (boundsA.center - boundsB.center).magnitude <= boundsA.extents.x + boundsB.extents.x;
+			}
+			if (a is SphereCollider || b is SphereCollider) {
+				Bounds sphere = a is SphereCollider ? boundsA : boundsB, box = a is SphereCollider ? boundsB : boundsA;
+				return (Geometry.ClosestPoint(box, sphere.center) - sphere.center).magnitude <= sphere.extents.x;
+			}
+			return boundsA.Intersects(boundsB);
+		}
+
 		internal static void Simulate(float dt) {
 			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) {
 				body.Integrate(dt);
@@ -49,7 +61,7 @@ namespace UnityEngine {
 			var messages = new List<KeyValuePair<Pair, string>>();
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
-					if (!bounds[i].Intersects(bounds[j])) {
+					if (!Overlaps(colliders[i], bounds[i], colliders[j], bounds[j])) {
 						continue;
 					}
 					var pair = new Pair(colliders[i], colliders[j]);
