@@ -164,6 +164,9 @@ namespace UnityEngine {
 				return;
 			}
 			foreach (Component component in gameObject.m_Components.ToArray()) {
+				if (component is AudioSource && gameObject.activeInHierarchy) {
+					((AudioSource) component).Awaken();
+				}
 				if (component is MonoBehaviour && !component.m_Destroyed && gameObject.activeInHierarchy) {
 					Awaken((MonoBehaviour) component);
 				}

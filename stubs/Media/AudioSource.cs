@@ -41,6 +41,19 @@ namespace UnityEngine
             time = 0f;
         }
 
+        // Called by the host when the source's object becomes active: it plays on awake, once.
+        internal void Awaken()
+        {
+            if (!m_Awoken && enabled)
+            {
+                m_Awoken = true;
+                if (playOnAwake)
+                {
+                    Play();
+                }
+            }
+        }
+
         internal static void Advance(float dt)
         {
             foreach (AudioSource source in FindObjectsOfType<AudioSource>())
@@ -48,14 +61,6 @@ namespace UnityEngine
                 if (!source.enabled)
                 {
                     continue;
-                }
-                if (!source.m_Awoken)
-                {
-                    source.m_Awoken = true;
-                    if (source.playOnAwake)
-                    {
-                        source.Play();
-                    }
                 }
                 if (!source.m_Playing)
                 {
