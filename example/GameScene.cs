@@ -99,8 +99,16 @@ namespace Example {
 		public static T Trap<T>(string name, Transform parent, Vector3 position, int elements, params Type[] conditions) where T : TrapController {
 			GameObject trap = Make.Node(name, parent, position);
 			Make.Sprite("Loader", trap.transform, Vector3.zero, 4f).AddComponent<TrapLoader>();
-			GameObject flow = Make.Node("Flow", trap.transform);
-			Make.Animator("Idle", flow.transform, 10);
+			Flow(trap.transform, new[] { "Idle" }, elements, conditions);
+			return trap.AddComponent<T>();
+		}
+
+		// A fixed flow whose MeshSet holds the given animators and the elements; the conditions go on it.
+		private static void Flow(Transform parent, string[] animators, int elements, Type[] conditions) {
+			GameObject flow = Make.Node("Flow", parent);
+			foreach (string animator in animators) {
+				Make.Animator(animator, flow.transform, 10);
+			}
 			for (int i = 1; i <= elements; i++) {
 				Element("Element" + i, flow.transform, new Vector3(i - 1, 0f, 0f));
 			}
@@ -109,7 +117,6 @@ namespace Example {
 			foreach (Type condition in conditions) {
 				flow.AddComponent(condition);
 			}
-			return trap.AddComponent<T>();
 		}
 
 		public static FlowElement Element(string name, Transform flow, Vector3 localPosition, int hitFrames = 20, int doneFrames = 10) {
@@ -171,17 +178,7 @@ namespace Example {
 		public static SensorController Sensor(Transform parent, Vector3 position, int elements, params Type[] conditions) {
 			GameObject sensor = Make.Node("Sensor", parent, position);
 			Make.Sprite("Loader", sensor.transform, Vector3.zero, 4f).AddComponent<SensorLoader>();
-			GameObject flow = Make.Node("Flow", sensor.transform);
-			Make.Animator("Appear", flow.transform, 10);
-			Make.Animator("Idle", flow.transform, 10);
-			for (int i = 1; i <= elements; i++) {
-				Element("Element" + i, flow.transform, new Vector3(i - 1, 0f, 0f));
-			}
-			flow.AddComponent<FixedFlow>();
-			flow.AddComponent<IxneTro.MeshSet>();
-			foreach (Type condition in conditions) {
-				flow.AddComponent(condition);
-			}
+			Flow(sensor.transform, new[] { "Appear", "Idle" }, elements, conditions);
 			return sensor.AddComponent<SensorController>();
 		}
 
