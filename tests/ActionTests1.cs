@@ -150,9 +150,8 @@ namespace Tests {
 			// The player sits between the outer eyes and a metre below them: past the bound.
 			Assert.True(pupils[0].localPosition.x > 0f && pupils[2].localPosition.x < 0f);
 			Assert.All(pupils, pupil => Assert.Equal(-4.1f, pupil.localPosition.y, 3));
-			// Hit's last frame is heard twice (as a frame, and again through the trap's stop), so two
-			// blink loops run, each every 2 to 4 s: no gap is longer than 4 s.
-			Gaps(Rises(15f, () => !pupils[0].parent.GetComponent<MeshRenderer>().enabled), 3, 0f, 4.35f);
+			// One blink loop: 2 to 4 s between blinks, start to start, with the blink (up to 0.35 s) between.
+			Gaps(Rises(15f, () => !pupils[0].parent.GetComponent<MeshRenderer>().enabled), 3, 2f, 4.35f);
 			Vector3 player = m_Game.PlayerController.transform.position;
 			Assert.All(pupils, pupil => Assert.Equal(Mathf.Clamp((player.x - pupil.parent.position.x) * 5f, -3.7f, 3.7f), pupil.localPosition.x, 1));
 			Assert.Equal(TrapState.Done, alien.State);

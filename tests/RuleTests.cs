@@ -97,17 +97,16 @@ namespace Tests {
 			Assert.Equal("play 0 1 2 3 4 5 6", string.Join(" ", listener.Log));
 			Assert.Equal(7, animator.CurrentFrame);
 			Assert.False(animator.IsComplete);
-			Host.Run(0.5f);
-			Assert.Equal("7 8 9 stop", string.Join(" ", listener.Log.Skip(8)));
+			Host.Run(0.5f);   // ten frames: nine heard as frames, the last by the stop alone
+			Assert.Equal("7 8 stop", string.Join(" ", listener.Log.Skip(8)));
 			Assert.True(animator.IsComplete);
+			Assert.False(animator.IsPlaying);
 
 			listener.Log.Clear();
 			animator.Loop = 1;
-			animator.Play();   // from the first frame again, twice through
+			animator.Play();   // from the first frame again, twice through: the wrap's last frame is heard
 			Host.Run(1f);
-			Assert.Equal(22, listener.Log.Count);
-			Assert.Equal("play", listener.Log[0]);
-			Assert.Equal("stop", listener.Log[21]);
+			Assert.Equal("play 0 1 2 3 4 5 6 7 8 9 0 1 2 3 4 5 6 7 8 stop", string.Join(" ", listener.Log));
 			animator.Jump(-1);
 			Assert.Equal(9, animator.CurrentIndex);
 			animator.Jump(12);

@@ -134,9 +134,9 @@ namespace Tests {
 		// out point is touched past EarlyExitFrame (a touch ended before it does nothing).
 		[Theory]
 		[InlineData(8, -1, 0, 7)]
-		[InlineData(-1, -1, 0, 20)]
+		[InlineData(-1, -1, 0, 19)]
 		[InlineData(-1, 10, 12, 12)]
-		[InlineData(-1, 10, 4, 20)]
+		[InlineData(-1, 10, 4, 19)]
 		public void J5_ReleaseAtExitFrameEndOfHitOrEarlyTouch(int exitFrame, int earlyExitFrame, int touchFrame, int trappedUntil) {
 			var trap = Trap(m_Game, typeof(FixedFlow), 1, typeof(SnapToNextElementCondition), typeof(ReleaseOnLastElementCondition));
 			FlowElement element = Element(trap, 1);

@@ -2,7 +2,8 @@
  * Plays a MeshAnimationAsset by putting its frames one after another into the MeshFilter, at the
  * asset's frame rate, wrapping to the first frame Loop times (negative: for ever) before it stops.
  * The delegate (by default an IMeshAnimatorDelegate on this object) hears when playback starts,
- * every frame shown while playing, none skipped however long the frame was, and when it stops.
+ * every frame shown while playing, none skipped however long the frame was, and when it stops. A
+ * play ends at once on the last frame when no wrap is left: that frame is told by the stop alone.
  * The animation is either set directly or loaded from Resources by m_ResourcePath.
  */
 using System.Collections;
@@ -42,10 +43,10 @@ namespace IxneTro {
             while (m_IsPlaying && m_Animation != null && m_Time >= 1f / m_Animation.FrameRate) {
                 m_Time -= 1f / m_Animation.FrameRate;
                 if (m_Index < LastIndex) {
-                    Show(m_Index + 1);
+                    Advance(m_Index + 1);
                 } else if (m_Loop < 0 || m_Wraps < m_Loop) {
                     m_Wraps++;
-                    Show(0);
+                    Advance(0);
                 } else {
                     m_IsPlaying = false;
                     m_Time = 0f;
@@ -137,7 +138,7 @@ namespace IxneTro {
             m_Wraps = 0;
             if (!wasPlaying && Listener != null)
                 Listener.OnMeshAnimatorPlay(this);
-            Show(index);
+            Advance(index);
         }
 
         public void Stop() {
@@ -191,10 +192,23 @@ namespace IxneTro {
             get { return m_Animation != null ? m_Animation.Frames.Length : 0; }
         }
 
+        // Shows the frame that playback reaches; the last one, with no wrap left, ends the play.
+        private void Advance(int index) {
+            if (FrameCount > 0 && Wrapped(index) == LastIndex && m_Loop >= 0 && m_Wraps >= m_Loop)
+                Stop(index);
+            else
+                Show(index);
+        }
+
+        private int Wrapped(int index) {
+            int count = FrameCount;
+            return count > 0 ? (index % count + count) % count : 0;
+        }
+
         // Shows the frame at the index, wrapped into range; while playing, the delegate hears of it.
         private void Show(int index) {
             int count = FrameCount;
-            m_Index = count > 0 ? (index % count + count) % count : 0;
+            m_Index = Wrapped(index);
             GetComponent<MeshFilter>().sharedMesh = count > 0 ? m_Animation.Frames[m_Index] : null;
             if (m_IsPlaying && count > 0 && Listener != null)
                 Listener.OnMeshAnimatorFrame(this);
