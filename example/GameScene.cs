@@ -28,13 +28,12 @@ namespace Example {
 			"TimeoutBark", "TimeoutPant", "Turn", "UfoExitLeft", "UfoExitRight", "UfoIdle", "UfoPulse", "UfoWave"
 		};
 
-		// The whole game scene (root still inactive): the core, the dog house the player starts in, the
-		// gas planet, a plain trap and a plain sensor.
+		// The whole game scene (root still inactive): the core, the dog house the player starts in, a
+		// plain trap and a plain sensor.
 		public static GameController Build() {
 			GameController game = Core();
 			Transform actions = game.transform.Find("Actions");
 			House(actions);
-			GasPlanet(actions);
 			Trap<TrapController>("Trap", actions, new Vector3(27f, 6f, 0f), 1, typeof(SnapToNextElementCondition),
 				typeof(ReleaseOnLastElementCondition), typeof(IdleWhenCurrentElementNotTriggeredCondition));
 			Sensor(actions, new Vector3(15f, 6f, 0f), 1, typeof(HitNextElementCondition),
@@ -42,7 +41,8 @@ namespace Example {
 			return game;
 		}
 
-		// The root (still inactive) with the GameController and what every action relies on.
+		// The root (still inactive) with the GameController and what the game relies on, the gas planet
+		// among the actions included.
 		public static GameController Core() {
 			GameObject root = Make.Root("Game");
 			Camera(root.transform);
@@ -57,7 +57,7 @@ namespace Example {
 			GameObject home = Make.Sprite("HomeButton", root.transform.Find("Camera"), new Vector3(-2.2f, 1.6f, 7.5f), 0.5f);
 			home.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.1f);
 			home.AddComponent<TalsaVio.HomeButton>();
-			Make.Node("Actions", root.transform);
+			GasPlanet(Make.Node("Actions", root.transform).transform);
 			return root.AddComponent<GameController>();
 		}
 
@@ -146,7 +146,7 @@ namespace Example {
 		// The gas planet: its loader; the Container (shaken while it gasses) with the flow of the four
 		// gas stages (Hit, Done and DoneToIdle each, loaded from the resources like the idle) and the
 		// trigger the player stays in; the gas particles and the gas sound.
-		public static GasPlanetController GasPlanet(Transform parent) {
+		private static GasPlanetController GasPlanet(Transform parent) {
 			GameObject planet = Make.Node("GasPlanet", parent, new Vector3(8f, 13f, 0f));
 			Make.Sprite("Loader", planet.transform, Vector3.zero, 5f).AddComponent<GasPlanetLoader>();
 			Transform container = Make.Node("Container", planet.transform).transform;

@@ -27,7 +27,6 @@ using Xunit;
 
 namespace Tests {
 	public class ActionTests1 : World {
-		private const float Frame = 1f / 60f;
 		private static readonly Vector3 Spot = new Vector3(12f, 5f, 0f);
 		private static readonly Type[] Plain = { typeof(SnapToNextElementCondition), typeof(ReleaseOnEveryElementCondition), typeof(IdleWhenCurrentElementNotTriggeredCondition) };
 		private static readonly Type[] Last = { typeof(SnapToNextElementCondition), typeof(ReleaseOnLastElementCondition) };
@@ -61,26 +60,20 @@ namespace Tests {
 			return Build.Node(name, parent.transform).AddComponent<ParticleSystem>();
 		}
 
-		private void Tap(Vector3 world) {
-			Vector2 finger = m_Game.CameraController.GetComponent<Camera>().WorldToScreenPoint(world);
-			Host.SetMouse(finger, true); Host.Step(Frame);
-			Host.SetMouse(finger, false); Host.Step(Frame);
-		}
-
 		private void Tap(Component action, int element) {
 			Tap(action.transform.Find("Flow/Element" + element).position);
 		}
 
 		// Calls the player off the trap's current element, so that the trap goes back to Idle.
 		private void Leave(TrapController trap) {
-			Assert.True(Until(() => trap.State == TrapState.Done));
+			Until(() => trap.State == TrapState.Done);
 			Tap(Spot + new Vector3(-1.5f, 0f, 0f));
-			Assert.True(Until(() => trap.State == TrapState.Idle));
+			Until(() => trap.State == TrapState.Idle);
 		}
 
 		// Flies the player off to the left, finger by finger, until Spot is far off screen.
 		private void FlyAway() {
-			var edge = new Vector2(2f, Screen.height / 2f);
+			var edge = new Vector2(2f, UnityEngine.Screen.height / 2f);
 			for (int i = 0; i < 4; i++) {
 				Host.SetMouse(edge, true); Host.Run(1f);
 				Host.SetMouse(edge, false); Host.Run(0.5f);
@@ -88,11 +81,6 @@ namespace Tests {
 		}
 
 		// Steps frames until the condition holds; false if it did not within the time.
-		private static bool Until(Func<bool> condition, float seconds = 10f) {
-			for (float t = 0f; t < seconds && !condition(); t += Frame) Host.Step(Frame);
-			return condition();
-		}
-
 		// Steps the given time; the times at which the condition became true.
 		private static List<float> Rises(float seconds, Func<bool> condition) {
 			var rises = new List<float>();
@@ -118,10 +106,10 @@ namespace Tests {
 			Begin();
 			Assert.Empty(Rises(6f, () => dish.IsPlaying));
 			Tap(house, 1);
-			Assert.True(Until(() => house.State == TrapState.Done));
+			Until(() => house.State == TrapState.Done);
 			Gaps(Rises(20f, () => dish.IsPlaying), 3, 3f, 5f);
 			Tap(house, 2);
-			Assert.True(Until(() => house.State == TrapState.Trapped));
+			Until(() => house.State == TrapState.Trapped);
 			Assert.Empty(Rises(12f, () => dish.IsPlaying));
 			Assert.Same(house.Flow.Elements[1], house.Flow.Current);
 		}
@@ -142,9 +130,9 @@ namespace Tests {
 			Begin();
 			Tap(alien, 1);
 			MeshAnimator hit = alien.Flow.Elements[0].HitAnimator;
-			Assert.True(Until(() => hit.CurrentFrame == hit.LastFrame - 1));
+			Until(() => hit.CurrentFrame == hit.LastFrame - 1);
 			Assert.False(eyes.activeSelf);
-			Assert.True(Until(() => hit.CurrentFrame == hit.LastFrame));
+			Until(() => hit.CurrentFrame == hit.LastFrame);
 			Assert.True(eyes.activeSelf);
 			Host.Step(Frame);
 			// The player sits between the outer eyes and a metre below them: past the bound.
@@ -197,9 +185,9 @@ namespace Tests {
 			Func<float> alpha = () => shape.GetComponent<MeshRenderer>().material.color.a;
 			Begin();
 			Tap(lighthouse, 1);
-			Assert.True(Until(() => on.CurrentFrame == 60));
+			Until(() => on.CurrentFrame == 60);
 			Assert.False(beam.m_State);
-			Assert.True(Until(() => on.CurrentFrame == 61));
+			Until(() => on.CurrentFrame == 61);
 			Assert.True(beam.m_State);
 			Host.Step(Frame);
 			Assert.Equal(0f, alpha());
@@ -208,9 +196,9 @@ namespace Tests {
 			Leave(lighthouse);
 			Assert.Same(lighthouse.Flow.Elements[0].DoneAnimator.Animation, lighthouse.IdleAnimator.Animation);
 			Tap(lighthouse, 2);
-			Assert.True(Until(() => off.CurrentFrame == 35));
+			Until(() => off.CurrentFrame == 35);
 			Assert.True(beam.m_State);
-			Assert.True(Until(() => off.CurrentFrame == 36));
+			Until(() => off.CurrentFrame == 36);
 			Assert.False(beam.m_State);
 			Host.Step(Frame);
 			Assert.True(alpha() > 0.5f);
@@ -230,16 +218,16 @@ namespace Tests {
 			Begin();
 			Assert.False(music.isPlaying);
 			Tap(moon, 1);
-			Assert.True(Until(() => moon.State == TrapState.Snap));
+			Until(() => moon.State == TrapState.Snap);
 			Assert.True(music.isPlaying);
-			Assert.True(Until(() => moon.State == TrapState.Trapped));
+			Until(() => moon.State == TrapState.Trapped);
 			Assert.InRange(music.volume, 0f, 0.06f);
-			Assert.True(Until(() => moon.State != TrapState.Trapped));
+			Until(() => moon.State != TrapState.Trapped);
 			float loud = music.volume;
 			Assert.True(loud > 0.7f, "faded in to " + loud);
 			Host.Run(0.2f);
 			Assert.True(music.isPlaying && music.volume < loud - 0.2f);
-			Assert.True(Until(() => !music.isPlaying));
+			Until(() => !music.isPlaying);
 			Assert.Equal(0f, music.volume);
 		}
 
@@ -250,9 +238,9 @@ namespace Tests {
 			ParticleSystem confetti = Particles("Confetti", party), confetti1 = Particles("Confetti1", party);
 			Begin();
 			Tap(party, 1);
-			Assert.True(Until(() => hit.CurrentFrame == 55));
+			Until(() => hit.CurrentFrame == 55);
 			Assert.False(confetti.isPlaying || confetti1.isPlaying);
-			Assert.True(Until(() => hit.CurrentFrame == 56));
+			Until(() => hit.CurrentFrame == 56);
 			Assert.True(confetti.isPlaying && confetti1.isPlaying);
 		}
 
@@ -267,9 +255,9 @@ namespace Tests {
 			Leave(whale);
 			Assert.False(blow.isPlaying);
 			Tap(whale, 2);
-			Assert.True(Until(() => hit.CurrentFrame == 41));
+			Until(() => hit.CurrentFrame == 41);
 			Assert.False(blow.isPlaying);
-			Assert.True(Until(() => hit.CurrentFrame == 42));
+			Until(() => hit.CurrentFrame == 42);
 			Assert.True(blow.isPlaying);
 		}
 
@@ -289,9 +277,9 @@ namespace Tests {
 			Begin();
 			Tap(horse, 1);
 			MeshAnimator hit = horse.Flow.Elements[0].HitAnimator;
-			Assert.True(Until(() => hit.CurrentFrame == 2 && hit.IsPlaying));
+			Until(() => hit.CurrentFrame == 2 && hit.IsPlaying);
 			Assert.False(bubbles.isPlaying);
-			Assert.True(Until(() => hit.CurrentFrame == 3));
+			Until(() => hit.CurrentFrame == 3);
 			Assert.True(bubbles.isPlaying);
 		}
 
@@ -304,7 +292,7 @@ namespace Tests {
 			// Each play (10 frames, a third of a second) is followed by a wait of 1 to 3 s.
 			Gaps(Rises(12f, () => idle.IsPlaying), 3, 1.33f, 3.34f);
 			Tap(peekaboo, 1);
-			Assert.True(Until(() => peekaboo.State == TrapState.Trapped));
+			Until(() => peekaboo.State == TrapState.Trapped);
 			Assert.Empty(Rises(4f, () => idle.IsPlaying));
 		}
 
@@ -321,14 +309,14 @@ namespace Tests {
 			rocket.transform.Find("Flow").GetComponent<IdleWhenCurrentElementNotVisibleConditionRocket>().m_SpaceShipController = ship;
 			Begin();
 			Tap(rocket, 1);
-			Assert.True(Until(() => hit.CurrentFrame == 49));
+			Until(() => hit.CurrentFrame == 49);
 			Assert.Equal(SpaceShipState.Unknown, ship.State);
 			Vector3 start = node.transform.position;
-			Assert.True(Until(() => hit.CurrentFrame == 50));
+			Until(() => hit.CurrentFrame == 50);
 			Host.Step(Frame);
 			Assert.Equal(SpaceShipState.Launched, ship.State);
 			Assert.True(smoke.isPlaying && smoke2.isPlaying);
-			Assert.True(Until(() => ship.State == SpaceShipState.Hidden));
+			Until(() => ship.State == SpaceShipState.Hidden);
 			Assert.True(node.transform.position.y > start.y + 2f);
 			Assert.False(container.activeSelf || smoke.isPlaying || smoke2.isPlaying);
 			Host.Run(2f);

@@ -27,7 +27,6 @@ using Xunit;
 
 namespace Tests {
 	public class ActionTests2 : World {
-		private const float Dt = 1f / 60f;
 		private static readonly Type[] Plain = { typeof(SnapToNextElementCondition), typeof(ReleaseOnLastElementCondition), typeof(IdleWhenCurrentElementNotTriggeredCondition) };
 		private static readonly Type[] Every = { typeof(SnapToNextElementCondition), typeof(ReleaseOnEveryElementCondition), typeof(IdleWhenCurrentElementNotTriggeredCondition) };
 		private readonly GameController m_Game;
@@ -42,19 +41,8 @@ namespace Tests {
 		private static Vector3 At(float x, float y = 5f) => new Vector3(x, y, 0f);
 
 		private void Finger(Vector3 world, bool down) {
-			Host.SetMouse(m_Game.CameraController.GetComponent<Camera>().WorldToScreenPoint(world), down);
-			Host.Step(Dt);
-		}
-
-		private void Tap(Vector3 world) { Finger(world, true); Finger(world, false); }
-
-		// Steps frames until the condition holds and returns the time it took.
-		private static float Until(Func<bool> condition, float limit = 8f) {
-			float start = Time.time;
-			for (; !condition(); Host.Step(Dt)) {
-				Assert.True(Time.time - start < limit, "timed out");
-			}
-			return Time.time - start;
+			Host.SetMouse(Screen(world), down);
+			Host.Step(Frame);
 		}
 
 		// Flies the player along y 5 by taps of up to 2 m, then lets the camera catch up.
@@ -68,7 +56,7 @@ namespace Tests {
 		// The turn of a transform over one frame, -180..180 degrees.
 		private static float Spin(Transform transform) {
 			float angle = transform.localEulerAngles.z;
-			Host.Step(Dt);
+			Host.Step(Frame);
 			return Turn(angle, transform.localEulerAngles.z);
 		}
 
@@ -77,7 +65,7 @@ namespace Tests {
 		// Steps frames and returns how far the sampled value ranged.
 		private static float Span(Func<float> sample, int frames) {
 			float low = float.MaxValue, high = float.MinValue;
-			for (int i = 0; i < frames; i++, Host.Step(Dt)) {
+			for (int i = 0; i < frames; i++, Host.Step(Frame)) {
 				low = Mathf.Min(low, sample());
 				high = Mathf.Max(high, sample());
 			}
@@ -163,7 +151,7 @@ namespace Tests {
 			float start = Time.time;
 			Color middle = Color.clear;
 			int idles = 0;
-			for (bool was = false; !fire.isPlaying; was = harvey.IsPlaying, Host.Step(Dt)) {
+			for (bool was = false; !fire.isPlaying; was = harvey.IsPlaying, Host.Step(Frame)) {
 				idles += !was && harvey.IsPlaying ? 1 : 0;   // was: a frame earlier
 				middle = Time.time < start + 2f ? roasting.sharedMaterial.color : middle;
 				Assert.True(Time.time < start + 5f);
@@ -350,7 +338,7 @@ namespace Tests {
 			Assert.True(wobble > 8f && wobble <= 10.01f);   // 5 degrees either way
 			Assert.True(Shown(spray) && !Shown(idle) && stream.isPlaying && splatter.isPlaying && sound.isPlaying);
 			Finger(At(12f), false);
-			Host.Step(Dt);
+			Host.Step(Frame);
 			Assert.True(!Shown(spray) && Shown(idle) && !stream.isPlaying && !splatter.isPlaying && !sound.isPlaying);
 		}
 	}

@@ -21,30 +21,14 @@ using Xunit;
 
 namespace Tests {
 	public class GameSceneTests : World {
-		private const float Frame = 1f / 60f;
-
 		private class Observer : IHardWrapObserver {
 			public List<Vector2> Heard = new List<Vector2>();
 
 			public void OnHardWrap(int dx, int dy) { Heard.Add(new Vector2(dx, dy)); }
 		}
 
-		private static Vector2 Screen(Vector3 world) {
-			return Camera.main.WorldToScreenPoint(world);
-		}
-
-		private static void Tap(Vector3 world) {
-			Vector2 finger = Screen(world);
-			Host.SetMouse(finger, true); Host.Step(Frame);
-			Host.SetMouse(finger, false); Host.Step(Frame);
-		}
-
 		private static bool Shown(PlayerController player, string animation) {
 			return player.transform.Find("Animations/" + animation).GetComponent<MeshRenderer>().enabled;
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) {
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + ", was " + actual);
 		}
 
 		[Fact]
@@ -218,7 +202,7 @@ namespace Tests {
 		[Fact]
 		public void J11_StayingInTheGasPlanetGassesInFourStagesAndLeavingBringsItBackToIdle() {
 			GameController game = GameScene.Core();
-			GasPlanetController planet = GameScene.GasPlanet(game.transform.Find("Actions"));
+			var planet = game.transform.Find("Actions/GasPlanet").GetComponent<GasPlanetController>();
 			planet.transform.position = new Vector3(12.5f, 5f, 0f);
 			game.gameObject.SetActive(true);
 			Host.Run(0.5f);

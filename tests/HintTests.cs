@@ -11,7 +11,6 @@ using App.Game.Players;
 using Example;
 using UnityEngine;
 using Xunit;
-using static Tests.Drive;
 
 namespace Tests {
 	public class HintTests : World {
@@ -55,12 +54,12 @@ namespace Tests {
 			Host.Run(0.3f);
 			Assert.Equal(HintState.Show, shape.State);
 			Assert.True(renderer.enabled);
-			Near(new Vector2(12f, 5f), shape.transform.position);
+			Near(new Vector2(12f, 5f), (Vector2) shape.transform.position);
 			Assert.True(shape.GetComponentInChildren<AudioSource>().isPlaying);
 			// It spins, and grows to its size, one pixel a unit, pulsing 10% over it at times.
 			float angle = shape.transform.localEulerAngles.z, most = 0f;
 			for (int i = 0; i < 72; i++) {
-				Host.Step(F);
+				Host.Step(Frame);
 				most = Mathf.Max(most, shape.transform.localScale.x);
 			}
 			Assert.NotEqual(angle, shape.transform.localEulerAngles.z);
@@ -72,10 +71,10 @@ namespace Tests {
 			Host.Run(0.4f);
 			Assert.Equal(HintState.Hide, shape.State);
 			Tap(new Vector3(11f, 5f, 0f));
-			Assert.True(Until(() => shape.State == HintState.Show, 1f));
+			Until(() => shape.State == HintState.Show, 1f);
 			PlayerController player = m_Game.PlayerController;
 			FlyInto(element);
-			Assert.True(Until(() => player.State != PlayerState.Idle && player.State != PlayerState.Move, 1f));
+			Until(() => player.State != PlayerState.Idle && player.State != PlayerState.Move, 1f);
 			Assert.Equal(HintState.Hide, shape.State);
 			Host.Run(0.5f);
 			Assert.False(renderer.enabled);
@@ -94,17 +93,17 @@ namespace Tests {
 			m_Game.gameObject.SetActive(true);
 			Host.Run(1f);
 			FlyInto(trap.transform.Find("Flow/Element1"));
-			Assert.True(Until(() => trap.State == TrapState.Done, 3f));
+			Until(() => trap.State == TrapState.Done, 3f);
 			Assert.Equal(PlayerState.Idle, m_Game.PlayerController.State);
 			Host.Run(1.5f);
 			Assert.Equal(HintState.Hide, shape.State);
 			Tap(new Vector3(12.6f, 6f, 0f));
-			Assert.True(Until(() => trap.State == TrapState.Idle, 1f));
-			Assert.True(Until(() => shape.State == HintState.Show, 0.5f));
+			Until(() => trap.State == TrapState.Idle, 1f);
+			Until(() => shape.State == HintState.Show, 0.5f);
 			Host.Run(0.3f);
-			Near(new Vector2(13f, 5f), shape.transform.position);
+			Near(new Vector2(13f, 5f), (Vector2) shape.transform.position);
 			FlyInto(other.transform);
-			Assert.True(Until(() => other.State != TrapState.Idle, 1f));
+			Until(() => other.State != TrapState.Idle, 1f);
 			Assert.Equal(TrapState.Idle, trap.State);
 			Assert.Equal(HintState.Hide, shape.State);
 		}

@@ -9,7 +9,6 @@ using Example;
 using IxneTro;
 using UnityEngine;
 using Xunit;
-using static Tests.Drive;
 
 namespace Tests {
 	public class PortalTests : World {
@@ -51,21 +50,21 @@ namespace Tests {
 			PlayerController player = game.PlayerController;
 			Transform camera = game.CameraController.transform;
 			FlyInto(a.DisappearFlow.Next.transform);
-			Assert.True(Until(() => a.State == PortalState.DisappearTrapped, 2f));
+			Until(() => a.State == PortalState.DisappearTrapped, 2f);
 			Assert.Equal(new Vector2(12f, 5f), (Vector2) player.transform.position);
 			Assert.Equal(a.DisappearFlow.Current.CameraBlocking.InPosition, camera.position);
 			Assert.True(a.DisappearFlow.Current.HitAnimator.IsPlaying);
-			Assert.True(Until(() => b.State != PortalState.Idle, 1f));
+			Until(() => b.State != PortalState.Idle, 1f);
 			Assert.Equal(PortalState.DisappearDone, a.State);
 			Assert.True(a.DisappearFlow.Current.DoneAnimator.IsPlaying);
-			Host.Step(F);
+			Host.Step(Frame);
 			Assert.Equal(PlayerState.Trapped, player.State);
 			Assert.Equal(new Vector2(30f, 5f), (Vector2) player.transform.position);
-			Assert.True(Until(() => b.State == PortalState.AppearTrapped, 2f));
+			Until(() => b.State == PortalState.AppearTrapped, 2f);
 			Assert.Equal(b.AppearFlow.Current.CameraBlocking.InPosition, camera.position);
 			Assert.True(b.AppearFlow.Current.HitAnimator.IsPlaying);
-			Assert.True(Until(() => player.State == PlayerState.Idle, 1f));
-			Near(new Vector2(31.5f, 5f), player.transform.position);
+			Until(() => player.State == PlayerState.Idle, 1f);
+			Near(new Vector2(31.5f, 5f), (Vector2) player.transform.position);
 			Host.Run(0.5f);
 			Assert.Equal(PortalState.Idle, a.State);
 			Assert.Equal(PortalState.Idle, b.State);

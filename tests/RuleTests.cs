@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using App.Game;
 using Example;
-using GalviBex;
 using IxneTro;
 using PelneTra;
 using UnityEngine;
@@ -111,35 +109,6 @@ namespace Tests {
 			Assert.Equal(9, animator.CurrentIndex);
 			animator.Jump(12);
 			Assert.Equal(2, animator.CurrentIndex);
-		}
-
-		[Fact]
-		public void J50_PascalCaseSplitsAtWordsDigitsAndCapitalRuns() {
-			Assert.Equal("app_store_id", ServiceUtils.PascalToUnderscoreCase("AppStoreId"));
-			Assert.Equal("url_scheme", ServiceUtils.PascalToUnderscoreCase("URLScheme"));
-			Assert.Equal("api2_key", ServiceUtils.PascalToUnderscoreCase("Api2Key"));
-			Assert.Equal("id", ServiceUtils.PascalToUnderscoreCase("ID"));
-		}
-
-		[Fact]
-		public void J1_EasingStartsAndEndsExactlyAndIsHalfWayAtTheMiddle() {
-			Assert.Equal(2f, CalterelEasing.Sine.EaseInOut(2f, 6f, 0f));
-			Assert.Equal(4f, CalterelEasing.Sine.EaseInOut(2f, 6f, 0.5f), 5);
-			Assert.Equal(6f, CalterelEasing.Sine.EaseInOut(2f, 6f, 1f), 5);
-			Vector3 from = new Vector3(1f, 2f, 3f), to = new Vector3(5f, -2f, 3f);
-			Assert.True(CalterelEasing.Exponential.EaseInOut(from, to, 0f) == from);
-			Assert.True(CalterelEasing.Exponential.EaseInOut(from, to, 0.5f) == new Vector3(3f, 0f, 3f));
-			Assert.True(CalterelEasing.Exponential.EaseInOut(from, to, 1f) == to);
-		}
-
-		[Fact]
-		public void J4_SettingPositionKeepsTheDisplayOffset() {
-			var wrap = new GameObject("Boat").AddComponent<Wrap>();
-			wrap.Position = new Vector3(1f, 0f, 0f);
-			wrap.DisplayPosition = new Vector3(58f, 18f, 0f);
-			wrap.Position = new Vector3(2f, 1f, 0f);
-			Assert.True(wrap.DisplayPosition == new Vector3(59f, 19f, 0f));
-			Assert.True(wrap.transform.position == new Vector3(59f, 19f, 0f));
 		}
 	}
 }

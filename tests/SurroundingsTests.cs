@@ -17,7 +17,6 @@ using Xunit;
 
 namespace Tests {
 	public class SurroundingsTests : World {
-		private const float Frame = 1f / 60f;
 		private static readonly Vector3 InView = new Vector3(10f, 5f, 0f), Away = new Vector3(0f, 40f, 0f);   // the camera looks at InView
 		private static readonly Color Blue = new Color(0f, 0f, 1f, 1f);
 		private GameController m_Game;
@@ -51,10 +50,6 @@ namespace Tests {
 			Color[] colors = new Color[vertices.Count];
 			for (int i = 0; i < colors.Length; i++) colors[i] = Color.white;
 			return new Mesh { vertices = vertices.ToArray(), colors = colors };
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual) {
-			Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
 		}
 
 		private static Vector3 Rgb(Color c) {
