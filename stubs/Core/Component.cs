@@ -25,7 +25,6 @@ namespace UnityEngine {
 
 		public string tag {
 			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
 		}
 
 		public T GetComponent<T>() {
@@ -44,10 +43,6 @@ namespace UnityEngine {
 			return (T) (object) GetComponentInChildren(typeof(T), includeInactive);
 		}
 
-		public Component GetComponentInChildren(Type type) {
-			return GetComponentInChildren(type, false);
-		}
-
 		public Component GetComponentInChildren(Type type, bool includeInactive) {
 			var found = new List<Component>();
 			Collect(transform, type, includeInactive, found, true);
@@ -62,16 +57,6 @@ namespace UnityEngine {
 			var found = new List<Component>();
 			Collect(transform, typeof(T), includeInactive, found, false);
 			return found.ConvertAll(c => (T) (object) c).ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type) {
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-			var found = new List<Component>();
-			Collect(transform, type, includeInactive, found, false);
-			return found.ToArray();
 		}
 
 		public T GetComponentInParent<T>() {

@@ -14,7 +14,6 @@ namespace UnityEngine {
 	public enum TouchPhase {
 		Began,
 		Moved,
-		Stationary,
 		Ended,
 		Canceled
 	}
@@ -40,12 +39,7 @@ namespace UnityEngine {
 	}
 
 	public sealed class RangeAttribute : PropertyAttribute {
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max) {
-			this.min = min;
-			this.max = max;
 		}
 	}
 
@@ -60,10 +54,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute {
-		public readonly string menuItem;
-
 		public ContextMenu(string itemName) {
-			menuItem = itemName;
 		}
 	}
 

@@ -33,12 +33,6 @@ namespace UnityEngine {
 			Host.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name) {
-			foreach (Type type in components) {
-				AddComponent(type);
-			}
-		}
-
 		public bool activeSelf {
 			get { return m_ActiveSelf; }
 		}
@@ -98,14 +92,6 @@ namespace UnityEngine {
 				}
 			}
 			return null;
-		}
-
-		public T GetComponentInChildren<T>() {
-			return m_Transform.GetComponentInChildren<T>();
-		}
-
-		public T[] GetComponentsInChildren<T>() {
-			return m_Transform.GetComponentsInChildren<T>();
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {

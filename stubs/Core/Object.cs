@@ -68,10 +68,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public static Object Instantiate(Object original) {
-			return Cloner.Clone(original, null, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			return Cloner.Clone(original, position, rotation);
 		}

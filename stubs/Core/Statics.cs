@@ -93,10 +93,6 @@ namespace UnityEngine {
 			return asset as T;
 		}
 
-		public static ResourceRequest LoadAsync(string path) {
-			return new ResourceRequest { m_Asset = Load(path), m_DoneFrame = Time.frameCount + 1 };
-		}
-
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object {
 			return new ResourceRequest { m_Asset = Load<T>(path), m_DoneFrame = Time.frameCount + 1 };
 		}
@@ -108,10 +104,6 @@ namespace UnityEngine {
 
 	public static class PlayerPrefs {
 		internal static readonly Dictionary<string, int> s_Ints = new Dictionary<string, int>();
-
-		public static int GetInt(string key) {
-			return GetInt(key, 0);
-		}
 
 		public static int GetInt(string key, int defaultValue) {
 			int value;
@@ -126,10 +118,6 @@ namespace UnityEngine {
 	public static class Debug {
 		public static void Log(object message) {
 			Console.WriteLine(message);
-		}
-
-		public static void LogWarning(object message) {
-			Console.WriteLine("Warning: " + message);
 		}
 
 		public static void LogError(object message) {

@@ -20,25 +20,10 @@ namespace UnityEngine
                 AnimationState state;
                 if (!m_States.TryGetValue(name, out state) && clip != null && clip.name == name)
                 {
-                    state = new AnimationState(clip, name);
+                    state = new AnimationState(clip);
                     m_States[name] = state;
                 }
                 return state;
-            }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                foreach (AnimationState state in m_States.Values)
-                {
-                    if (state.enabled)
-                    {
-                        return true;
-                    }
-                }
-                return false;
             }
         }
 
@@ -66,16 +51,6 @@ namespace UnityEngine
             played.enabled = true;
             played.weight = 1f;
             return true;
-        }
-
-        // Stops all animations and rewinds them.
-        public void Stop()
-        {
-            foreach (AnimationState state in m_States.Values)
-            {
-                state.enabled = false;
-                state.time = 0f;
-            }
         }
 
         public void Rewind()

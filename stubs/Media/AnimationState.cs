@@ -5,27 +5,20 @@ namespace UnityEngine
     public class AnimationState
     {
         private readonly AnimationClip m_Clip;
-        private readonly string m_Name;
 
         public bool enabled;
         public float weight;
         public float time;
         public float speed = 1f;
 
-        internal AnimationState(AnimationClip clip, string name)
+        internal AnimationState(AnimationClip clip)
         {
             m_Clip = clip;
-            m_Name = name;
         }
 
         public AnimationClip clip
         {
             get { return m_Clip; }
-        }
-
-        public string name
-        {
-            get { return m_Name; }
         }
 
         public float length
@@ -35,7 +28,6 @@ namespace UnityEngine
 
         public float normalizedTime
         {
-            get { return length == 0f ? 0f : time / length; }
             set { time = value * length; }
         }
     }

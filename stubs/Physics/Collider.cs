@@ -27,15 +27,7 @@ namespace UnityEngine {
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
 			hitInfo = new RaycastHit();
 			float distance;
-			Vector3 normal;
-			if (!RaycastShape(ray, out distance, out normal) || distance > maxDistance) {
-				return false;
-			}
-			hitInfo.point = ray.GetPoint(distance);
-			hitInfo.normal = normal;
-			hitInfo.distance = distance;
-			hitInfo.collider = this;
-			return true;
+			return RaycastShape(ray, out distance) && distance <= maxDistance;
 		}
 
 		// The Rigidbody on this object or the nearest one up the hierarchy, as Unity attaches it.
@@ -47,9 +39,8 @@ namespace UnityEngine {
 			return new Bounds(transform.position, Vector3.zero);
 		}
 
-		internal virtual bool RaycastShape(Ray ray, out float distance, out Vector3 normal) {
+		internal virtual bool RaycastShape(Ray ray, out float distance) {
 			distance = 0f;
-			normal = Vector3.zero;
 			return false;
 		}
 	}

@@ -1,6 +1,6 @@
 /*
- * Stand-in for Unity's Collision: what OnCollisionEnter receives, the other collider with its object
- * and transform, and the velocity of the other body relative to this one.
+ * Stand-in for Unity's Collision: what OnCollisionEnter receives, the other collider with its
+ * transform, and the velocity of the other body relative to this one.
  */
 namespace UnityEngine {
 	public class Collision {
@@ -11,10 +11,6 @@ namespace UnityEngine {
 
 		public Collider collider { get; private set; }
 		public Vector3 relativeVelocity { get; private set; }
-
-		public GameObject gameObject {
-			get { return collider.gameObject; }
-		}
 
 		public Transform transform {
 			get { return collider.transform; }

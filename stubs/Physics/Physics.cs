@@ -1,5 +1,5 @@
 /*
- * Stand-in for Unity's Physics: gravity, CheckSphere against the colliders' world boxes, and the
+ * Stand-in for Unity's Physics: gravity, CheckSphere against the colliders' shapes, and the
  * fixed step the host calls (Simulate): it moves the rigidbodies, then compares every pair of
  * enabled colliders on active objects by their shapes (spheres, and boxes by their world boxes). As in Unity, a pair with a trigger
  * reports only when one of the two has a Rigidbody: OnTriggerEnter, OnTriggerStay and OnTriggerExit
@@ -25,7 +25,7 @@ namespace UnityEngine {
 				if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) {
 					continue;
 				}
-				if ((Geometry.ClosestPoint(collider.bounds, position) - position).sqrMagnitude <= radius * radius) {
+				if (Overlaps(true, new Bounds(position, Vector3.one * (radius * 2f)), collider is SphereCollider, collider.bounds)) {
 					return true;
 				}
 			}
@@ -33,12 +33,12 @@ namespace UnityEngine {
 		}
 
 		// Spheres by their real shape (a sphere's world box is the cube around it), boxes by their world box.
-		private static bool Overlaps(Collider a, Bounds boundsA, Collider b, Bounds boundsB) {
-			if (a is SphereCollider && b is SphereCollider) {
+		private static bool Overlaps(bool sphereA, Bounds boundsA, bool sphereB, Bounds boundsB) {
+			if (sphereA && sphereB) {
 				return (boundsA.center - boundsB.center).magnitude <= boundsA.extents.x + boundsB.extents.x;
 			}
-			if (a is SphereCollider || b is SphereCollider) {
-				Bounds sphere = a is SphereCollider ? boundsA : boundsB, box = a is SphereCollider ? boundsB : boundsA;
+			if (sphereA || sphereB) {
+				Bounds sphere = sphereA ? boundsA : boundsB, box = sphereA ? boundsB : boundsA;
 				return (Geometry.ClosestPoint(box, sphere.center) - sphere.center).magnitude <= sphere.extents.x;
 			}
 			return boundsA.Intersects(boundsB);
@@ -61,7 +61,7 @@ namespace UnityEngine {
 			var messages = new List<KeyValuePair<Pair, string>>();
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
-					if (!Overlaps(colliders[i], bounds[i], colliders[j], bounds[j])) {
+					if (!Overlaps(colliders[i] is SphereCollider, bounds[i], colliders[j] is SphereCollider, bounds[j])) {
 						continue;
 					}
 					var pair = new Pair(colliders[i], colliders[j]);

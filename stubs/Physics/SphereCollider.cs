@@ -1,18 +1,12 @@
 /*
- * Stand-in for Unity's SphereCollider: a sphere of the given center and radius in the object's local
- * space; in the world its radius grows by the largest axis of the transform's scale, as in Unity.
+ * Stand-in for Unity's SphereCollider: a sphere of the given radius about the object's origin, in its
+ * local space; in the world its radius grows by the largest axis of the transform's scale, as in Unity.
  */
 using System;
 
 namespace UnityEngine {
 	public class SphereCollider : Collider {
-		private Vector3 m_Center = Vector3.zero;
 		private float m_Radius = 0.5f;
-
-		public Vector3 center {
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
 
 		public float radius {
 			get { return m_Radius; }
@@ -23,9 +17,8 @@ namespace UnityEngine {
 			return new Bounds(WorldCenter, Vector3.one * (WorldRadius * 2f));
 		}
 
-		internal override bool RaycastShape(Ray ray, out float distance, out Vector3 normal) {
+		internal override bool RaycastShape(Ray ray, out float distance) {
 			distance = 0f;
-			normal = Vector3.zero;
 			Vector3 offset = ray.origin - WorldCenter;
 			float radius = WorldRadius;
 			float c = Vector3.Dot(offset, offset) - radius * radius;
@@ -38,12 +31,11 @@ namespace UnityEngine {
 				return false;
 			}
 			distance = -b - MathF.Sqrt(discriminant);
-			normal = (ray.GetPoint(distance) - WorldCenter).normalized;
 			return true;
 		}
 
 		private Vector3 WorldCenter {
-			get { return transform.TransformPoint(m_Center); }
+			get { return transform.position; }
 		}
 
 		private float WorldRadius {

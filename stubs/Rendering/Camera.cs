@@ -37,16 +37,6 @@ namespace UnityEngine {
 			set { m_FieldOfView = value; }
 		}
 
-		public float nearClipPlane {
-			get { return m_NearClipPlane; }
-			set { m_NearClipPlane = value; }
-		}
-
-		public float farClipPlane {
-			get { return m_FarClipPlane; }
-			set { m_FarClipPlane = value; }
-		}
-
 		public Color backgroundColor {
 			get { return m_BackgroundColor; }
 			set { m_BackgroundColor = value; }

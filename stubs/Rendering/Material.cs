@@ -24,11 +24,6 @@ namespace UnityEngine {
 			m_TextureOffsets = new Dictionary<string, Vector2>(source.m_TextureOffsets);
 		}
 
-		public Shader shader {
-			get { return m_Shader; }
-			set { m_Shader = value; }
-		}
-
 		public Color color {
 			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }

@@ -15,23 +15,13 @@ namespace UnityEngine {
 
 	public class Texture2D : Object {
 		private int m_Width;
-		private int m_Height;
 		private Color[] m_Pixels;
 		private int m_AnisoLevel = 1;
 		private FilterMode m_FilterMode = FilterMode.Bilinear;
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
 			m_Width = width;
-			m_Height = height;
 			m_Pixels = new Color[width * height];
-		}
-
-		public int width {
-			get { return m_Width; }
-		}
-
-		public int height {
-			get { return m_Height; }
 		}
 
 		public int anisoLevel {
