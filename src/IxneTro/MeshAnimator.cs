@@ -48,10 +48,7 @@ namespace IxneTro {
                     m_Wraps++;
                     Advance(0);
                 } else {
-                    m_IsPlaying = false;
-                    m_Time = 0f;
-                    if (Listener != null)
-                        Listener.OnMeshAnimatorStop(this);
+                    Stop();
                 }
             }
         }
@@ -194,7 +191,7 @@ namespace IxneTro {
 
         // Shows the frame that playback reaches; the last one, with no wrap left, ends the play.
         private void Advance(int index) {
-            if (FrameCount > 0 && Wrapped(index) == LastIndex && m_Loop >= 0 && m_Wraps >= m_Loop)
+            if (Wrapped(index) == LastIndex && m_Loop >= 0 && m_Wraps >= m_Loop)
                 Stop(index);
             else
                 Show(index);
