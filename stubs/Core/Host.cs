@@ -45,13 +45,13 @@ namespace UnityEngine {
 			Time.deltaTime = deltaTime;
 			RunStarts();
 			Broadcast("Update");
-			RunInvokes();
+			RunDue(s_Invokes, invoke => invoke());
 			Resume(IsDue);
 			Animation.Advance(deltaTime);
 			AudioSource.Advance(deltaTime);
 			ParticleSystem.Advance(deltaTime);
 			Broadcast("LateUpdate");
-			RunDestroys();
+			RunDue(s_Destroys, DestroyImmediately);
 			Renderer.UpdateVisibility();
 			s_InFrame = false;
 			if (s_PendingLevel != null) {
@@ -217,11 +217,12 @@ namespace UnityEngine {
 			s_Destroys.Add(new KeyValuePair<float, Object>(Time.time + delay, obj));
 		}
 
-		private static void RunDestroys() {
-			foreach (KeyValuePair<float, Object> pending in s_Destroys.ToArray()) {
+		// Runs, in the order they were scheduled, what is due by now, and lets go of it.
+		private static void RunDue<T>(List<KeyValuePair<float, T>> scheduled, Action<T> run) {
+			foreach (KeyValuePair<float, T> pending in scheduled.ToArray()) {
 				if (pending.Key <= Time.time + 1e-5f) {
-					s_Destroys.Remove(pending);
-					DestroyImmediately(pending.Value);
+					scheduled.Remove(pending);
+					run(pending.Value);
 				}
 			}
 		}
@@ -355,15 +356,6 @@ namespace UnityEngine {
 					Call(owner, methodName, null);
 				}
 			}));
-		}
-
-		private static void RunInvokes() {
-			foreach (KeyValuePair<float, Action> pending in s_Invokes.ToArray()) {
-				if (pending.Key <= Time.time + 1e-5f) {
-					s_Invokes.Remove(pending);
-					pending.Value();
-				}
-			}
 		}
 
 		private static bool IsDue(Coroutine coroutine) {
