@@ -56,14 +56,6 @@ namespace Tests {
 			return new Vector3(c.r, c.g, c.b);
 		}
 
-		private static AudioSource Sound(GameObject node, bool loop) {
-			AudioSource sound = node.AddComponent<AudioSource>();
-			sound.clip = Build.Clip(1f);
-			sound.loop = loop;
-			sound.playOnAwake = false;
-			return sound;
-		}
-
 		[Fact]
 		public void J31_BoatBobsAndRocksOnItsWrapPosition() {
 			Scene();
@@ -252,7 +244,8 @@ namespace Tests {
 			BoxCollider box = cloud.AddComponent<BoxCollider>();
 			box.size = new Vector3(8f, 1f, 1f);
 			box.isTrigger = true;
-			AudioSource sound = Sound(cloud, true);
+			AudioSource sound = GameScene.Sound(cloud, 1f, "sparkles");
+			sound.loop = true;
 			Color[] palette = { new Color(1f, 0.75f, 0f, 1f), new Color(0f, 0.65f, 0.6f, 1f) };
 			Build.Add<SparkleCloudController>(cloud, "m_Colors", palette, "m_TwinkleRatio", 0.1f);
 			Go();
@@ -351,7 +344,7 @@ namespace Tests {
 		private static AsteroidController Asteroid(Transform field, Vector3 position) {
 			GameObject rock = Build.Sprite("Asteroid", field, position);
 			rock.AddComponent<SphereCollider>().radius = 0.5f;
-			Sound(rock, false);
+			GameScene.Sound(rock, 1f, "impact");
 			return rock.AddComponent<AsteroidController>();
 		}
 	}
