@@ -202,8 +202,8 @@ namespace Tests {
 			Assert.False(beam.m_State);
 			Host.Step(Frame);
 			Assert.True(alpha() > 0.5f);
-			Host.Run(0.5f);
-			Assert.True(alpha() < 0.01f);
+			Host.Run(0.5f, 1f / 30f);   // frames that end past the fade's length: it still ends at 0
+			Assert.Equal(0f, alpha());
 			Leave(lighthouse);
 			Assert.Same(lighthouse.Flow.Elements[1].DoneAnimator.Animation, lighthouse.IdleAnimator.Animation);
 		}

@@ -130,6 +130,31 @@ namespace Tests {
 			Assert.True(Shown(idle) && !Shown(hit) && toy.transform.localEulerAngles == Vector3.zero);
 		}
 
+		// Held while the world wraps, the toy moves with the world and stays by the finger.
+		[Fact]
+		public void J10_ToyHeldWhileTheWorldWrapsMovesWithIt() {
+			m_Game.transform.Find("Player").position = new Vector3(0.5f, 0.5f, -0.02f);
+			var corner = Build.Node("Corner", m_Game.transform, new Vector3(-1.5f, -3f, 0f)).AddComponent<PlayerBlocking>();
+			GameObject group = Build.Node("Toy", Actions, At(2f, 1f));
+			Build.Sprite("Anchor", group.transform).AddComponent<Wrap>().gameObject.AddComponent<ToyAnchor>();
+			GameObject toy = Build.Node("Ball", group.transform);
+			toy.AddComponent<SphereCollider>().isTrigger = true;
+			Wrap wrap = toy.AddComponent<Wrap>();
+			Build.Animator("Hit", toy.transform, 10);
+			Build.Animator("Idle", toy.transform, 10);
+			toy.AddComponent<ToyController>();
+			m_Game.gameObject.SetActive(true);
+			Host.Run(1.5f);
+			Vector2 finger = Screen(toy.transform.position);
+			Host.SetMouse(finger, true);
+			Host.Step(Frame);
+			Player.Release(corner);
+			Until(() => m_Game.CameraController.transform.position.x > 50f, 1f);
+			Host.SetMouse(finger + new Vector2(1f, 1f), true);
+			Host.Step(Frame);
+			Assert.InRange(wrap.Position.x - m_Game.CameraController.transform.position.x, -3f, 3f);
+		}
+
 		[Fact]
 		public void J23_MarshmallowRoastsCatchesFireAndTheNextElementPlays() {
 			var sun = GameScene.Trap<SunMarshmellow>("Sun", Actions, At(12f), 2, Plain);

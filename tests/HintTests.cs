@@ -80,6 +80,20 @@ namespace Tests {
 			Assert.False(renderer.enabled);
 		}
 
+		// A trap that snaps to its current element shows the hint there, not at the next one.
+		[Fact]
+		public void J9_HintOfATrapThatSnapsToItsCurrentElementShowsThere() {
+			var trap = TrapTests.Trap(m_Game, typeof(FixedFlow), 2, typeof(SnapToCurrentElementCondition));
+			HintShape shape = Hint(trap, null);
+			m_Game.gameObject.SetActive(true);
+			Host.Run(1f);
+			trap.Flow.Advance();
+			Tap(new Vector3(11f, 5f, 0f));
+			Until(() => shape.State == HintState.Show, 1f);
+			Host.Run(0.3f);
+			Near(new Vector2(12f, 5f), (Vector2) shape.transform.position);
+		}
+
 		// Beside the played Element1 and near Element2 the free player sees no hint while the trap is
 		// done; once the trap idles the shape shows at Element2; it hides at once when the player
 		// snaps to another trap.

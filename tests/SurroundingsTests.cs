@@ -103,13 +103,15 @@ namespace Tests {
 				"m_Offset", Vector2.zero, "m_Speed", new Vector2(90f, 30f));
 			Go();   // seen from the end of the first frame: sways from the second, by 90 and 30 degrees a frame
 			var slopes = new List<Vector3>();
-			for (int i = 0; i < 2; i++) {
+			for (int i = 0; i < 3; i++) {
 				Host.Step(Frame);
 				Vector4 slope = plant.GetComponent<MeshRenderer>().material.GetVector("slope");
 				slopes.Add(new Vector3(slope.x, slope.y, 0f));
 			}
-			Near(new Vector3(0.1f, 0f, 0f), slopes[0]);
-			Near(new Vector3(-0.1f, -0.2f + 0.4f * Mathf.Sin(60f * Mathf.Deg2Rad), 0f), slopes[1]);
+			// Sine 1, 0 and -1 on x give the top, the middle and the bottom of the range.
+			Near(new Vector3(0.1f, 0.1f, 0f), slopes[0]);
+			Near(new Vector3(0f, -0.2f + 0.2f * (Mathf.Sin(60f * Mathf.Deg2Rad) + 1f), 0f), slopes[1]);
+			Near(new Vector3(-0.1f, 0.2f, 0f), slopes[2]);
 		}
 
 		[Fact]

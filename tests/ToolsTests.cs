@@ -175,6 +175,8 @@ namespace Tests {
 			DepthInvertedCheck.Add(first.Add);
 			DepthInvertedCheck.Check();
 			Assert.Equal(new[] { true, true, false }, first);
+			DepthInvertedCheck.Remove(first.Add);
+			DepthInvertedCheck.Check();   // no callback left: nothing to tell
 		}
 
 		[Fact]

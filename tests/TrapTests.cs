@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using App.Game;
 using App.Game.Actions.Traps;
 using App.Game.Actions.Traps.Conditions;
@@ -201,6 +202,22 @@ namespace Tests {
 			Assert.False(trap.Flow.Seek(Element(other, 1)));
 		}
 
+		// Unbroken, the hugbot's flow stays on its first element, so a seek of another ends unfound;
+		// broken, it walks them all.
+		[Fact]
+		public void J5_HugbotFlowSeeksPastItsFirstElementOnlyWhenBroken() {
+			var trap = Trap(m_Game, typeof(BrokenHugbotFlow), 2);
+			m_Game.gameObject.SetActive(true);
+			Host.Step(Frame);
+			var flow = (BrokenHugbotFlow) trap.Flow;
+			Task<bool> seek = Task.Run(() => flow.Seek(Element(trap, 2)));
+			Assert.True(seek.Wait(2000), "the seek never ends");
+			Assert.False(seek.Result);
+			Assert.Equal(Element(trap, 1), flow.Current);
+			flow.Broken = true;
+			Assert.True(flow.Seek(Element(trap, 2)));
+		}
+
 		// Each round from a seek or a rewind meets every element once, and a rewind never starts
 		// with the element last played.
 		[Fact]
@@ -239,6 +256,18 @@ namespace Tests {
 			Assert.Null(trap.Flow.Next);
 		}
 
+		// The camera controller turned off while it eases to the snap: the ease ends, the trap traps.
+		[Fact]
+		public void J5_SnapEndsWhenTheCameraControllerIsTurnedOffDuringItsEase() {
+			var trap = Trap(m_Game, typeof(FixedFlow), 1, typeof(SnapToNextElementCondition), typeof(ReleaseOnLastElementCondition));
+			m_Game.gameObject.SetActive(true);
+			Host.Run(1f);
+			FlyInto(Element(trap, 1).transform);
+			Until(() => m_Game.CameraController.State == CameraState.Other, 2f);
+			m_Game.CameraController.enabled = false;
+			Assert.True(Task.Run(() => Until(() => trap.State == TrapState.Trapped, 2f)).Wait(5000), "the snap never ends");
+		}
+
 		[Fact]
 		public void J6_CameraFollowsTrackingClipBetweenItsEnds() {
 			var trap = Trap(m_Game, typeof(FixedFlow), 1, typeof(SnapToNextElementCondition), typeof(ReleaseOnLastElementCondition));
@@ -256,6 +285,7 @@ namespace Tests {
 			CameraBlocking blocking = Element(trap, 1).CameraBlocking;
 			Assert.Equal(new Vector3(12.5f, 4.5f, -7.5f), blocking.InPosition);
 			Assert.Equal(new Vector3(14f, 6f, -7.5f), blocking.OutPosition);
+			Near(blocking.InPosition, tracking.transform.position);   // posed at the start until the trap plays it
 			FlyInto(Element(trap, 1).transform);
 			Until(() => trap.State == TrapState.Trapped, 2f);
 			Transform camera = m_Game.CameraController.transform;

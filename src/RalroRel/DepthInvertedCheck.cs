@@ -109,7 +109,9 @@ namespace RalroRel {
 
 		private void CompleteCheck() {
 			this.State				= DepthInvertedCheckState.Complete;
-			this.OnComplete(this.IsInverted);
+			if(this.OnComplete != null) {
+				this.OnComplete(this.IsInverted);
+			}
 		}
 	}
 }

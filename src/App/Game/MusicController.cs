@@ -62,9 +62,9 @@ namespace App.Game
             if (Source == null)
                 yield break;
             if (options.Initial < 0.0f)
-                options.Initial = Source.volume;
+                options.Initial = Gain > 0.0f ? Source.volume / Gain : 0.0f;
             if (options.Target < 0.0f)
-                options.Target = Source.volume;
+                options.Target = Gain > 0.0f ? Source.volume / Gain : 0.0f;
             if (options.Delay > 0.0f)
                 yield return new WaitForSeconds(options.Delay);
             float elapsed = 0.0f;

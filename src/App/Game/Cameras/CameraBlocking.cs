@@ -169,6 +169,7 @@ namespace App.Game.Cameras
             // and replays it.
             animation.Sample();
             OutTransform.position = tracking.GetComponent<Transform>().position;
+            state.enabled = false;
         }
     }
 }

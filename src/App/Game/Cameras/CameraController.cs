@@ -153,6 +153,11 @@ namespace App.Game.Cameras
 
                     yield return null;
                 }
+
+                // OnDisable destroyed the snap object: the ease ends here.
+                else {
+                    break;
+                }
             }
 
             if (completionHandler != null) {

@@ -43,6 +43,7 @@ namespace App.Game.Cameras
             state.normalizedTime = 0.0f;
             // Sample applies the start pose at once, without waiting for playback.
             animation.Sample();
+            state.enabled = false;
         }
 
         public void Update()

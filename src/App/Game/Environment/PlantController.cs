@@ -74,10 +74,10 @@ namespace App.Game.Environment
                 Vector2 minSlope = MinSlope;
                 Vector2 maxSlope = MaxSlope;
 
-                // Each component is min + (max - min) * sin(phase); with the default x range, sine
-                // 0 gives -0.025 and sine 1 gives 0.025.
-                Material.SetVector("slope", new Vector4(minSlope.x + (maxSlope.x - minSlope.x) * Mathf.Sin(Radians.x),
-                                                        minSlope.y + (maxSlope.y - minSlope.y) * Mathf.Sin(Radians.y),
+                // Each component is min + (max - min) * (sin(phase) + 1) / 2; with the default x
+                // range, sine -1 gives -0.025, sine 0 gives 0 and sine 1 gives 0.025.
+                Material.SetVector("slope", new Vector4(minSlope.x + (maxSlope.x - minSlope.x) * (Mathf.Sin(Radians.x) + 1.0f) * 0.5f,
+                                                        minSlope.y + (maxSlope.y - minSlope.y) * (Mathf.Sin(Radians.y) + 1.0f) * 0.5f,
                                                         0.0f, 
                                                         0.0f));
             }

@@ -53,6 +53,11 @@ namespace App.Game.Flows
                 {
                     return true; 
                 }
+
+                if (!Broken)
+                {
+                    break;
+                }
             }
 
             return false; 

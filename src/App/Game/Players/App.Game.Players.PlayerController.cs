@@ -680,7 +680,7 @@ namespace App.Game.Players {
 		
 		private void UpdateScale() {
 			m_ScaleTarget = m_DragFlag ? 1.25f : 1f;
-			m_ScaleCurrent = Mathf.Lerp(m_ScaleCurrent, m_ScaleTarget, 0.25f * m_FrameRateFactor * m_FrameRateFactor);
+			m_ScaleCurrent = Mathf.Lerp(m_ScaleCurrent, m_ScaleTarget, 0.25f * m_FrameRateFactor);
 		}
 		
 		private void UpdateTouch() {
@@ -750,7 +750,7 @@ namespace App.Game.Players {
 			m_RotationTarget = 0f;
 			m_DirectionCurrent = (int) blocking.ExitDirection;
 			m_DirectionTarget = PlayerDirection.Front;
-			m_IdleMoveAngle = Vector2.Angle(blocking.InPosition, blocking.OutPosition) * Mathf.Deg2Rad;
+			m_IdleMoveAngle = Mathf.Atan2(blocking.OutPosition.y - blocking.InPosition.y, blocking.OutPosition.x - blocking.InPosition.x);
 			m_IdleMoveSpeed = 0f;
 			m_IdleSpinDirection = (blocking.OutPosition.x - blocking.InPosition.x) < 0 ? -1 : 1;
 			m_IdleSpinSpeed = 0f;

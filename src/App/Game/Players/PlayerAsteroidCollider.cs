@@ -37,6 +37,12 @@ namespace App.Game.Players
                 m_GameController.WrapController.Add(this);
         }
 
+        private void OnDestroy()
+        {
+            if (m_GameController)
+                m_GameController.WrapController.Remove(this);
+        }
+
         private void FixedUpdate()
         {
             ApplySpringLimit();

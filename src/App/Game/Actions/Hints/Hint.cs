@@ -208,7 +208,7 @@ namespace App.Game.Actions.Hints {
           } else if (HideForShape) {
             Shape.Hide();
           } else {
-            Shape.Element = Trap.Flow.Next;
+            Shape.Element = Trap.Flow.GetComponentInChildren<Traps.Conditions.SnapToCurrentElementCondition>() ? Trap.Flow.Current : Trap.Flow.Next;
             Shape.Show();
           } yield return null;
         }

@@ -177,6 +177,7 @@ namespace App.Game.Actions.Concrete.GasPlanet {
         public void OnPlayerExit(PlayerTrigger trigger, Collider collider) {
             // Initate backwards fart
             if (m_SecondaryState == SecondaryState.Hit) {
+                m_Elapsed = 0;
                 m_SecondaryState = SecondaryState.Done;
                 PlayAnimator(m_PrimaryState, m_SecondaryState);
             }

@@ -68,7 +68,7 @@ namespace App.Game.Actions.Concrete.Lighthouse {
             }
 
             if (transitioned) {
-                StopCoroutine("Fade");
+                StopAllCoroutines();
                 StartCoroutine(Fade (m_Multiplier, m_State ? 1.0f : 0.0f, 0.25f));
             }
         }
@@ -88,6 +88,7 @@ namespace App.Game.Actions.Concrete.Lighthouse {
                 elapsed += Time.deltaTime;
                 yield return null;
             }
+            m_Multiplier = to;
         }
     }
 }

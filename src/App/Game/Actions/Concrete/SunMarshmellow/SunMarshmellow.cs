@@ -102,6 +102,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 				m_MarshmellowRoasting.gameObject.SetActive(true);
 				
 				m_RoastState = RoastState.Start;
+				StopIdleBehavior = false;
 				
 				RandomizeHarveysBehaviour();
 			}
@@ -119,7 +120,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 			
 			if ((animator == m_Animator2) && (animator.CurrentFrame == animator.LastFrame))
 			{
-				m_RoastRenderer.material.color = MarshMellowColors[0];
+				m_RoastRenderer.sharedMaterial.color = MarshMellowColors[0];
 				
 				m_MarshmellowToss.gameObject.SetActive(false);
 				m_MarshmellowToss.Stop(0);

@@ -44,6 +44,7 @@ namespace App.Game.Actions.Concrete.Toys {
       m_Transform = GetComponent<Transform>();
       m_Wrap = GetComponent<Wrap>();
       m_WrapController = m_GameController.WrapController;
+      m_WrapController.Add(this);
       PlayIdleAnimation();
     }
 
