@@ -90,14 +90,14 @@ public class AlienEyesTracking : MonoBehaviour
 		// Otherwise they close and reopen one after another in 0.05-second steps.
 		if(Random.Range(0,4) != 3)
 		{
-			for(int count = 0; count < 3; count++)
+			for(int count = 0; count < Pupils.Length; count++)
 			{
 				// Hides both the eye's own renderer and its pupil.
 				transform.FindChild("AlienEye" + count).GetComponent<MeshRenderer>().enabled = false;
 				Pupils[count].GetComponent<MeshRenderer>().enabled = false;
 			}
 			yield return new WaitForSeconds(0.1f);
-			for(int count = 0; count < 3; count++)
+			for(int count = 0; count < Pupils.Length; count++)
 			{
 				transform.FindChild("AlienEye" + count).GetComponent<MeshRenderer>().enabled = true;
 				Pupils[count].GetComponent<MeshRenderer>().enabled = true;
@@ -105,14 +105,14 @@ public class AlienEyesTracking : MonoBehaviour
 		}
 		else
 		{
-			for(int count = 0; count < 3; count++)
+			for(int count = 0; count < Pupils.Length; count++)
 			{
 				transform.FindChild("AlienEye" + count).GetComponent<MeshRenderer>().enabled = false;
 				Pupils[count].GetComponent<MeshRenderer>().enabled = false;
 				yield return new WaitForSeconds(0.05f);
 			}
 			yield return new WaitForSeconds(0.05f);
-			for(int count = 0; count < 3; count++)
+			for(int count = 0; count < Pupils.Length; count++)
 			{
 				transform.FindChild("AlienEye" + count).GetComponent<MeshRenderer>().enabled = true;
 				Pupils[count].GetComponent<MeshRenderer>().enabled = true;

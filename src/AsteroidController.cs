@@ -32,9 +32,8 @@ public class AsteroidController : MonoBehaviour
     
     public bool ResetAllowed {
         get {
-            bool halfWidthHeight = true;
             // True only when this asteroid is Done and its field reports it may reset.
-            return m_State == AsteroidState.Done && m_AsteroidField != null && m_AsteroidField.ResetAllowed == halfWidthHeight;
+            return m_State == AsteroidState.Done && m_AsteroidField != null && m_AsteroidField.ResetAllowed;
         }
     }
     

@@ -33,9 +33,9 @@ public class ShootingStarBehaviour : MonoBehaviour
 		transform.eulerAngles = new Vector3 (0,0,Angle);
 		GetComponent <Rigidbody> ().AddRelativeForce (new Vector3 (StarForce, 0,0));
 
-		foreach(GameObject obj in ParticleTrail)
+		foreach(GameObject trail in ParticleTrail)
 		{
-			obj.SetActive (true);
+			trail.SetActive (true);
 		}
 
 		StartCoroutine (ScaleStar (false));
@@ -46,14 +46,14 @@ public class ShootingStarBehaviour : MonoBehaviour
 		StartCoroutine (ScaleStar (true));
 		Destroy (gameObject, 3);
 	}
-	IEnumerator ScaleStar(bool ScaleUp)
+	IEnumerator ScaleStar(bool ScaleDown)
 	{
 		float MaxScale = 0.005f;
 		float MinScale = 0;
 		float Increment = 0.0002f;
 		float waitTime = 0.005f;
 
-		if (!ScaleUp)
+		if (!ScaleDown)
 		{
 			Star.localScale = new Vector3 (MinScale, MinScale, 1f);
 
@@ -65,7 +65,7 @@ public class ShootingStarBehaviour : MonoBehaviour
 				yield return new WaitForSeconds (waitTime);
 			}
 		}
-		else if (ScaleUp)
+		else if (ScaleDown)
 		{
 			while (Star.localScale.x > MinScale)
 			{
@@ -73,9 +73,9 @@ public class ShootingStarBehaviour : MonoBehaviour
 				yield return new WaitForSeconds (waitTime);
 			}
 
-			foreach (GameObject obj in ParticleTrail)
+			foreach (GameObject trail in ParticleTrail)
 			{
-				obj.GetComponent<ParticleSystem> ().enableEmission = false;
+				trail.GetComponent<ParticleSystem> ().enableEmission = false;
 			}
 		}
 	}

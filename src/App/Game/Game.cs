@@ -95,8 +95,8 @@ namespace App.Game
         {
             if (animator != null)
             {
-                Vector2 min = (Vector2)camera.WorldToViewportPoint(animator.Crop.min);
-                Vector2 max = (Vector2)camera.WorldToViewportPoint(animator.Crop.max);
+                Vector2 min = camera.WorldToViewportPoint(animator.Crop.min);
+                Vector2 max = camera.WorldToViewportPoint(animator.Crop.max);
                 return !(min.x > 1 || min.y > 1 || max.x < 0 || max.y < 0);
             }
             return false;

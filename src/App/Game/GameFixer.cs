@@ -15,7 +15,7 @@ namespace App.Game
                 Application.targetFrameRate = 30;
                 
                 Shader.globalMaximumLOD = 0;
-                DisableGameObject("Environment/Background/CloudsNear");
+                DestroyGameObject("Environment/Background/CloudsNear");
                 foreach (Transform cloudTransform in transform.Find("Environment/Background/CloudsFar"))
                     cloudTransform.GetComponent<Renderer>().sharedMaterial = m_MaterialCloudFarOpaque;
 
@@ -27,7 +27,7 @@ namespace App.Game
             }
         }
 
-        private void DisableGameObject(string pathInHierarchy)
+        private void DestroyGameObject(string pathInHierarchy)
         {
             Transform transform = GetComponent<Transform>().Find(pathInHierarchy);
             if (transform != null)

@@ -85,7 +85,7 @@ namespace App.Game
 		
 		private void OnEnable()
 		{
-			if((bool) m_GameController && (bool) m_GameController.WrapController)
+			if(m_GameController && m_GameController.WrapController)
 			{
 				m_GameController.WrapController.Add(this);
 			}
@@ -93,7 +93,7 @@ namespace App.Game
 		
 		private void OnDisable()
 		{
-			if((bool) m_GameController && (bool) m_GameController.WrapController)
+			if(m_GameController && m_GameController.WrapController)
 			{
 				m_GameController.WrapController.Remove(this);
 			}

@@ -106,21 +106,21 @@ namespace App.Game {
         /// width 10, camera x 23 and item x 4, 19/10 rounds to 2, so display x is 24.
         /// </summary>
         public void WrapImmediate(Wrap item) {
-            var displayPosition = new Vector2();
-            displayPosition.x = m_CameraTransform.position.x - item.Position.x;
-            displayPosition.y = m_CameraTransform.position.y - item.Position.y;
+            var cameraOffset = new Vector2();
+            cameraOffset.x = m_CameraTransform.position.x - item.Position.x;
+            cameraOffset.y = m_CameraTransform.position.y - item.Position.y;
             var displaySize = new Vector2();
             // Depth-using items wrap by the visible size at their own z instead of the fixed world
             // size.
             displaySize.x = item.UseZ ? Game.WidthInMetersAtZ(item.Position.z) : Game.WidthInMeters;
             displaySize.y = item.UseZ ? Game.HeightInMetersAtZ(item.Position.z) : Game.HeightInMeters;
             var displayOffset = new Vector2();
-            displayOffset.x = Mathf.Round(displayPosition.x / displaySize.x);
-            displayOffset.y = Mathf.Round(displayPosition.y / displaySize.y);
-            var result = item.Position;
-            result.x += displayOffset.x * displaySize.x;
-            result.y += displayOffset.y * displaySize.y;
-            item.DisplayPosition = result;
+            displayOffset.x = Mathf.Round(cameraOffset.x / displaySize.x);
+            displayOffset.y = Mathf.Round(cameraOffset.y / displaySize.y);
+            var displayPosition = item.Position;
+            displayPosition.x += displayOffset.x * displaySize.x;
+            displayPosition.y += displayOffset.y * displaySize.y;
+            item.DisplayPosition = displayPosition;
         }
         #endregion
     }

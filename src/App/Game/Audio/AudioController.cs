@@ -59,8 +59,7 @@ namespace App.Game.Audio
             transform.localScale = Vector3.one;
 
             // RequireComponent on AudioSourceController makes Unity add the AudioSource as well.
-            AudioSourceController audioSourceController = gameObject.AddComponent<AudioSourceController>();
-            return audioSourceController;
+            return gameObject.AddComponent<AudioSourceController>();
         }
 
         public AudioSourceController FindSourceController() 

@@ -18,12 +18,12 @@ namespace App.Game.Cameras
 
         public Vector3 InPosition {
             get {
-                Vector3 localPosition = InTransform.position;
+                Vector3 position = InTransform.position;
                 // A positive z is flipped to negative, so 7.5 becomes -7.5 and -3 stays -3,
                 // keeping the camera on its usual side of the scene.
-                localPosition.z = localPosition.z > 0.0f ? -localPosition.z : localPosition.z; // Camera Z
+                position.z = position.z > 0.0f ? -position.z : position.z; // Camera Z
 
-                return localPosition;
+                return position;
             }
         }
 
@@ -34,10 +34,10 @@ namespace App.Game.Cameras
     
         public Vector3 OutPosition {
             get {
-                Vector3 localPosition = OutTransform.position;
-                localPosition.z = localPosition.z > 0.0f ? -localPosition.z : localPosition.z; // Camera Z
+                Vector3 position = OutTransform.position;
+                position.z = position.z > 0.0f ? -position.z : position.z; // Camera Z
             
-                return localPosition;
+                return position;
             }
         }
 

@@ -333,8 +333,8 @@ namespace App.Game.Cameras
         /// <summary>
         /// While the player is dragged, the camera's step is scaled by how far the player, or its
         /// drag target, is from screen centre. Below an eighth of the screen height it doesn't
-        /// move; at half or more it moves fully. With a screen 800 high, a = 400 and b = 100, so a
-        /// distance of 250 px gives a factor of (250 - 100) / 300 = 0.5.
+        /// move; at half or more it moves fully. With a screen 800 high, fullSpeedDistance = 400 and
+        /// deadZoneDistance = 100, so a distance of 250 px gives a factor of (250 - 100) / 300 = 0.5.
         /// </summary>
         private Vector3 ApplyDeadZone(Vector3 velocity)
         {
@@ -347,22 +347,22 @@ namespace App.Game.Cameras
                                                    new Vector3(m_CameraTransform.position.x, m_CameraTransform.position.y, bounds.center.z));
 
                 // Start drag in screen space on player's Z value
-                Vector2 tempStartScreenPosition = m_Camera.WorldToScreenPoint(bounds.center);
+                Vector2 dragStartScreenPosition = m_Camera.WorldToScreenPoint(bounds.center);
 
                 // Drag end in screen space on player's Z value.
-                Vector2 tempEndScreenPosition = m_Camera.WorldToScreenPoint(m_PlayerController.PositionTarget);
+                Vector2 dragEndScreenPosition = m_Camera.WorldToScreenPoint(m_PlayerController.PositionTarget);
 
                 // Choose desired drag direction.
                 float delta = 0.0f;
                 // The larger of the two distances is used, so the camera answers whichever point
                 // is further out.
-                delta = Mathf.Max(delta, (tempStartScreenPosition - cameraScreenPosition).magnitude);
-                delta = Mathf.Max(delta, (tempEndScreenPosition - cameraScreenPosition).magnitude);
+                delta = Mathf.Max(delta, (dragStartScreenPosition - cameraScreenPosition).magnitude);
+                delta = Mathf.Max(delta, (dragEndScreenPosition - cameraScreenPosition).magnitude);
 
                 // Calculate ratio.
-                float a = Screen.height * 0.5f;
-                float b = Screen.height * 0.125f; // Ensure some leniency.
-                return velocity * Mathf.Clamp((delta - b) / (a - b), 0.0f, 1.0f);
+                float fullSpeedDistance = Screen.height * 0.5f;
+                float deadZoneDistance = Screen.height * 0.125f; // Ensure some leniency.
+                return velocity * Mathf.Clamp((delta - deadZoneDistance) / (fullSpeedDistance - deadZoneDistance), 0.0f, 1.0f);
             }
 
             return velocity;
