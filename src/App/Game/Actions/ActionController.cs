@@ -19,9 +19,9 @@ namespace App.Game.Actions {
 
         public virtual void OnMeshAnimatorFrame(MeshAnimator animator) {
             // Subclasses that override this call the base to keep this forwarding.
-            var component = animator.GetComponent(typeof(IMeshAnimatorDelegate));
-            if(component != null)
-                ((IMeshAnimatorDelegate)component).OnMeshAnimatorFrame(animator);
+            var animatorDelegate = animator.GetComponent(typeof(IMeshAnimatorDelegate));
+            if(animatorDelegate != null)
+                ((IMeshAnimatorDelegate)animatorDelegate).OnMeshAnimatorFrame(animator);
         }
 
         public virtual void OnMeshAnimatorStop(MeshAnimator animator) {

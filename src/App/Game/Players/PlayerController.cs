@@ -40,7 +40,7 @@ namespace App.Game.Players {
 		private ParticleSystem m_BoosterRightParticleSystem;
 		private float m_DirectionCurrent;
 		private PlayerDirection m_DirectionTarget;
-		private bool m_DragFlag;
+		private bool m_IsDragging;
 		private float m_DragRadius;
 		private float m_IdleMoveAngle;
 		private float m_IdleMoveSpeed;
@@ -104,7 +104,7 @@ namespace App.Game.Players {
 		}
 		
 		public bool IsDragging {
-			get { return m_DragFlag; }
+			get { return m_IsDragging; }
 		}
 		
 		public bool IsUfo {
@@ -139,7 +139,6 @@ namespace App.Game.Players {
 			m_AnimatorIdleToLeft = m_Transform.Find("Animations/IdleToLeft").GetComponent<MeshAnimator>();
 			m_AnimatorIdleToRight = m_Transform.Find("Animations/IdleToRight").GetComponent<MeshAnimator>();
 			m_AnimatorTimeoutBark = m_Transform.Find("Animations/TimeoutBark").GetComponent<MeshAnimator>();
-			m_AnimatorTimeoutPant = m_Transform.Find("Animations/TimeoutPant").GetComponent<MeshAnimator>();
 			m_AnimatorTurn = m_Transform.Find("Animations/Turn").GetComponent<MeshAnimator>();
 			m_AnimatorUfoExitLeft = m_Transform.Find("Animations/UfoExitLeft").GetComponent<MeshAnimator>();
 			m_AnimatorUfoExitRight = m_Transform.Find("Animations/UfoExitRight").GetComponent<MeshAnimator>();
@@ -231,10 +230,10 @@ namespace App.Game.Players {
 			}
 			var touchPosition = ScreenToWorldPoint(touch.Position);
 			if ((m_PositionCurrent - touchPosition).magnitude < m_DragRadius) {
-				m_DragFlag = true;
+				m_IsDragging = true;
 				m_TouchOffset = (Vector2) (touchPosition - m_Transform.position);
 			} else {
-				m_DragFlag = false;
+				m_IsDragging = false;
 				m_TouchOffset = Vector3.zero;
 			}
 			m_Touch = touch;
@@ -250,7 +249,7 @@ namespace App.Game.Players {
 			}
 			var touchPosition = ScreenToWorldPoint(touch.Position);
 			if ((m_PositionCurrent - touchPosition).magnitude < m_DragRadius) {
-				m_DragFlag = true;
+				m_IsDragging = true;
 			}
 			if ((m_TouchMovedPosition - touchPosition).magnitude > m_TouchMovedRadius || m_DirectionTarget != PlayerDirection.Front) {
 				m_TouchMovedPosition = touchPosition;
@@ -261,7 +260,7 @@ namespace App.Game.Players {
 		public void OnTouchEnded(Touch touch) {
 			ResetTimeout();
 			if (m_Touch == touch) {
-				m_DragFlag = false;
+				m_IsDragging = false;
 				m_Touch = null;
 				m_TouchMovedPosition = Vector3.zero;
 				m_TouchOffset = Vector3.zero;
@@ -460,8 +459,8 @@ namespace App.Game.Players {
 				m_BoosterRightParticleSystem.emissionRate = emissionRate;
 			}
 			if (isBoosterParticleEmitting && m_BoosterMapper) {
-				m_BoosterLeftTransform.localPosition = m_BoosterMapper.LeftBoosterPosition(m_AnimatorCurrent.CurrentIndex) * 0.01f;
-				m_BoosterRightTransform.localPosition = m_BoosterMapper.RightBoosterPosition(m_AnimatorCurrent.CurrentIndex) * 0.01f;
+				m_BoosterLeftTransform.localPosition = m_BoosterMapper.LeftBoosterPosition(m_AnimatorCurrent.CurrentIndex) * Game.PixelsToMetersRatio;
+				m_BoosterRightTransform.localPosition = m_BoosterMapper.RightBoosterPosition(m_AnimatorCurrent.CurrentIndex) * Game.PixelsToMetersRatio;
 			}
 			// sound
 			var volumeTarget = isBoosterParticleEmitting ? 0.4f : 0f;
@@ -643,8 +642,8 @@ namespace App.Game.Players {
 			if (Mathf.Abs(volumeTarget) < 0.01f && Mathf.Abs(GetComponent<AudioSource>().volume) < 0.01f) {
 				GetComponent<AudioSource>().Stop();
 			}
-			var velocityMin = 0.1f;
-			var velocityMax = 0f;
+			var velocityMax = 0.1f;
+			var velocityMin = 0f;
 			var emissionRateMax = 10f;
 			var emissionRateMin = 2f;
 			if (isPlaying && !m_UfoRings.isPlaying) {
@@ -655,7 +654,7 @@ namespace App.Game.Players {
 				m_UfoRings.Stop();
 			}
 			if (m_UfoRings.isPlaying) {
-				var f0 = Mathf.Clamp((m_PositionVelocity.magnitude - velocityMax) / (velocityMin - velocityMax), 0f, 1f);
+				var f0 = Mathf.Clamp((m_PositionVelocity.magnitude - velocityMin) / (velocityMax - velocityMin), 0f, 1f);
 				m_UfoRings.emissionRate = emissionRateMin + (emissionRateMax - emissionRateMin) * f0;
 			}
 		}
@@ -679,7 +678,7 @@ namespace App.Game.Players {
 		}
 		
 		private void UpdateScale() {
-			m_ScaleTarget = m_DragFlag ? 1.25f : 1f;
+			m_ScaleTarget = m_IsDragging ? 1.25f : 1f;
 			m_ScaleCurrent = Mathf.Lerp(m_ScaleCurrent, m_ScaleTarget, 0.25f * m_FrameRateFactor);
 		}
 		
@@ -708,7 +707,7 @@ namespace App.Game.Players {
 		public void Snap(Vector3 position, CompletionHandler completionHandler) {
 			m_State = PlayerState.Snapping;
 			m_Blocking = null;
-			m_DragFlag = false;
+			m_IsDragging = false;
 			m_CompletionHandler = completionHandler;
 			SetPositionTarget(position);
 			m_UfoExitDirection = PlayerDirection.Front;
@@ -718,7 +717,7 @@ namespace App.Game.Players {
 		public void Snap(PlayerBlocking blocking, CompletionHandler completionHandler) {
 			m_State = PlayerState.Snapping;
 			m_Blocking = blocking;
-			m_DragFlag = false;
+			m_IsDragging = false;
 			m_CompletionHandler = completionHandler;
 			SetPositionTarget(blocking.InPosition);
 			if (IsUfo) {
@@ -844,10 +843,9 @@ namespace App.Game.Players {
 			return animator;
 		}
 		
-		private int GetPoseFrame(MeshAnimator animator, float armsAndLegs) {
+		private int GetPoseFrame(MeshAnimator animator, float pose) {
 			var f0 = 1 - Mathf.Clamp(m_PoseCurrent, 0f, 1f);
-			var frame = Mathf.FloorToInt(f0 * animator.LastIndex);
-			return frame;
+			return Mathf.FloorToInt(f0 * animator.LastIndex);
 		}
 		
 		private int GetTurnFrame(MeshAnimator animator, float direction) {

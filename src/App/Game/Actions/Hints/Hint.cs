@@ -22,12 +22,11 @@ namespace App.Game.Actions.Hints {
         return hintModeTrap;
       } PortalController portal;
       if ((portal = GetComponentInParent<PortalController>())) {
-        var hintModePortal = new HintModePortal() {
+        return new HintModePortal() {
           Hint = this,
           Player = gameController.PlayerController,
           Portal = portal
         };
-        return hintModePortal;
       } return null;
     }
 
@@ -42,9 +41,6 @@ namespace App.Game.Actions.Hints {
   }
 
   internal abstract class HintMode {
-    protected HintMode() {
-    }
-
     public Hint Hint { get; set; }
 
     public PlayerController Player { get; set; }
@@ -55,13 +51,10 @@ namespace App.Game.Actions.Hints {
       }
     }
 
-    public abstract System.Collections.IEnumerator Main();
+    public abstract IEnumerator Main();
   }
 
   internal class HintModePortal : HintMode {
-    public HintModePortal() {
-    }
-
     public PortalController Portal { get; set; }
 
     protected bool HideForShape {
@@ -91,7 +84,7 @@ namespace App.Game.Actions.Hints {
 
     protected HintShape Shape { get; set; }
 
-    public override System.Collections.IEnumerator Main() {
+    public override IEnumerator Main() {
       yield return null;
       Shape = Hint.GetComponentInChildren<HintShape>();
       var gameController = Shape.GetComponentInParent<GameController>();
@@ -115,9 +108,6 @@ namespace App.Game.Actions.Hints {
   }
 
   internal abstract class HintModeTrap : HintMode {
-    protected HintModeTrap() {
-    }
-
     protected bool HideForTrap {
       get {
         return Trap.State != TrapState.Idle;
@@ -128,9 +118,6 @@ namespace App.Game.Actions.Hints {
   }
 
   internal class HintModeTrapConcurrent : HintModeTrap {
-    public HintModeTrapConcurrent() {
-    }
-
     protected bool HideForShape(HintShape shape) {
       if (!shape.IsOnCamera) {
         return true;
@@ -148,7 +135,7 @@ namespace App.Game.Actions.Hints {
       } return true;
     }
 
-    public override System.Collections.IEnumerator Main() {
+    public override IEnumerator Main() {
       yield return null;
       while (true) {
         foreach (var shape in Hint.GetComponentsInChildren<HintShape>()) {
@@ -165,9 +152,6 @@ namespace App.Game.Actions.Hints {
   }
 
   internal class HintModeTrapNonConcurrent : HintModeTrap {
-    public HintModeTrapNonConcurrent() {
-    }
-
     protected bool HideForShape {
       get {
         if (!Shape.IsOnCamera) {
@@ -192,7 +176,7 @@ namespace App.Game.Actions.Hints {
 
     protected Transform PlayerTransform { get; set; }
 
-    public override System.Collections.IEnumerator Main() {
+    public override IEnumerator Main() {
       yield return null;
       PlayerTransform = Player.GetComponent<Transform>();
       Shape = Hint.GetComponentInChildren<HintShape>();

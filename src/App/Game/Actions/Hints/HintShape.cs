@@ -100,7 +100,6 @@ namespace App.Game.Actions.Hints {
       var pulseScaleMin = 0.9f;
       var pulseScaleRadians = 0.0f;
       var pulseScaleSpeed = 5.0f;
-      var rotation = 0.0f;
       var pulseScale = 0.0f;
       var targetBaseScale = 0.0f;
       var baseScale = 0.0f;
@@ -125,8 +124,7 @@ namespace App.Game.Actions.Hints {
             }
           } rotationDegrees += rotationSpeed;
           rotationDegrees %= 360.0f;
-          rotation = rotationDegrees;
-          localEulerAngles = new Vector3(0, 0, rotation);
+          localEulerAngles = new Vector3(0, 0, rotationDegrees);
           if (transform.localEulerAngles != localEulerAngles) {
             transform.localEulerAngles = localEulerAngles;
           } targetBaseScale = m_State == HintState.Hide ? 0.0f : 1.0f;

@@ -28,7 +28,7 @@ namespace App.Game.Actions.Traps
         
             m_Trap = GetComponentInParent<TrapController>();
             // The flow is searched for under the trap, not under this loader.
-            m_Flow = (Flow)m_Trap.GetComponentInChildren<Flow>();
+            m_Flow = m_Trap.GetComponentInChildren<Flow>();
 
             m_Mode = (m_Flow.GetComponentInChildren<SnapToCurrentElementCondition>() ? TrapLoaderMode.LoadCurrentFlowElement : TrapLoaderMode.LoadNextFlowElement);
         }

@@ -81,11 +81,11 @@ namespace App.Game.Actions.Concrete.Hugbot {
 
             // Flowchart for values
             if (Flow.Current is HugbotFlowElement) {
-                HugbotFlowElement HugbotFlowElement = Flow.Current as HugbotFlowElement;
-                m_IdleKey = HugbotFlowElement.IdleKey;
-                m_PosterKey = HugbotFlowElement.PosterKey;
-                IdleAnimator = HugbotFlowElement.IdleAnimator;
-                PosterAnimator = HugbotFlowElement.PosterAnimator;
+                HugbotFlowElement hugbotElement = Flow.Current as HugbotFlowElement;
+                m_IdleKey = hugbotElement.IdleKey;
+                m_PosterKey = hugbotElement.PosterKey;
+                IdleAnimator = hugbotElement.IdleAnimator;
+                PosterAnimator = hugbotElement.PosterAnimator;
             } else {
                 m_IdleKey = null;
                 m_PosterKey = null;

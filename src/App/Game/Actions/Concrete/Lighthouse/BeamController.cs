@@ -17,8 +17,7 @@ namespace App.Game.Actions.Concrete.Lighthouse {
         }
 
         public void ResetShape () {
-            Vector3 eulerAngles = m_BaseEulerAngles;
-            m_Transform.localEulerAngles = eulerAngles;
+            m_Transform.localEulerAngles = m_BaseEulerAngles;
             Color color = m_BaseColor;
             color.a = 0.0f;
             m_Material.SetColor("_Color", color);
@@ -45,8 +44,8 @@ namespace App.Game.Actions.Concrete.Lighthouse {
         public void Start () {
             m_Multiplier = 0;
             m_State = false;
-            foreach (BeamShape shapes in GetComponentsInChildren<BeamShape>()) {
-                shapes.ResetShape ();
+            foreach (BeamShape shape in GetComponentsInChildren<BeamShape>()) {
+                shape.ResetShape ();
             }
         }
 

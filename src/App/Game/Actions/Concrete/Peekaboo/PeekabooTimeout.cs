@@ -60,8 +60,7 @@ namespace App.Game.Actions.Concrete.Peekaboo {
         }
 
         protected bool ShouldCancelRunLoop () {
-            bool visible = true;
-            return !(m_Animator != null && m_Animator.Animation != null && m_Renderer.enabled == visible);
+            return !(m_Animator != null && m_Animator.Animation != null && m_Renderer.enabled);
         }
     }
 }

@@ -75,18 +75,18 @@ namespace App.Game.Actions.Concrete.Seagull
 		{
 			MeshAnimator meshAnimator = this.m_DoneAnimator2;
 			
-			GameObject gameObject = meshAnimator.gameObject;
+			GameObject doneObject = meshAnimator.gameObject;
 			
-			GameObject clone = (GameObject) GameObject.Instantiate(gameObject);
+			GameObject clone = GameObject.Instantiate(doneObject);
 			clone.name = "FlyingSeagull";
-			clone.GetComponent<Transform>().parent = gameObject.GetComponent<Transform>().parent;
-			clone.GetComponent<Transform>().localPosition = gameObject.GetComponent<Transform>().localPosition;
+			clone.GetComponent<Transform>().parent = doneObject.GetComponent<Transform>().parent;
+			clone.GetComponent<Transform>().localPosition = doneObject.GetComponent<Transform>().localPosition;
 			
 			MeshAnimator animator = clone.GetComponent<MeshAnimator>();
 			
 			animator.Animation = meshAnimator.Animation;
 			
-			FlyingSeagullController fsc = (FlyingSeagullController) clone.AddComponent<FlyingSeagullController>();
+			FlyingSeagullController fsc = clone.AddComponent<FlyingSeagullController>();
 			fsc.Direction = (GetComponent<Transform>().localEulerAngles.y > 90f) ? -1 : 1;
 		}
 	}

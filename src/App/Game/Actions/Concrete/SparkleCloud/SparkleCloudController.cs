@@ -200,24 +200,22 @@ namespace App.Game.Actions.Concrete.SparkleCloud
 			}
 		}
 		
-		private Vector3 GetSparkleCenter(Mesh mesh, int sparkle)
+		private Vector3 GetSparkleCenter(Mesh mesh, int sparkleIndex)
 		{
-			int a = (sparkle * 4) + 0;
-			int b = (sparkle * 4) + 1;
+			int firstVertex = (sparkleIndex * 4) + 0;
+			int secondVertex = (sparkleIndex * 4) + 1;
 			
-			Vector3 aPosition = mesh.vertices[a];
-			Vector3 bPosition = mesh.vertices[b];
+			Vector3 firstPosition = mesh.vertices[firstVertex];
+			Vector3 secondPosition = mesh.vertices[secondVertex];
 			
-			float offset = (bPosition.x - aPosition.x) * 0.5f;
+			float offset = (secondPosition.x - firstPosition.x) * 0.5f;
 			
-			return new Vector3(aPosition.x + offset, aPosition.y + offset, aPosition.z);
+			return new Vector3(firstPosition.x + offset, firstPosition.y + offset, firstPosition.z);
 		}
 		
-		private Color GetSparkleColor(Mesh mesh, int sparkle)
+		private Color GetSparkleColor(Mesh mesh, int sparkleIndex)
 		{
-			int a = (sparkle * 4) + 0;
-			
-			return mesh.colors[a];
+			return mesh.colors[sparkleIndex * 4];
 		}
 		
 		private Color GetRandomColor(float alpha)

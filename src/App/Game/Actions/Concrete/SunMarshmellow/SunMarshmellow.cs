@@ -28,9 +28,9 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 		
 		protected MeshAnimator m_Animator;
 		
-		protected MeshAnimator m_Animator2;
+		protected MeshAnimator m_Element2HitAnimator;
 		
-		protected MeshAnimator m_Animator3;
+		protected MeshAnimator m_HarveyAnimator;
 		
 		protected ParticleSystem m_Fire;
 		
@@ -55,8 +55,8 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 			base.Awake();
 			
 			m_Animator = GetComponent<Transform>().Find("Flow/Element1/Hit/").GetComponent<MeshAnimator>();
-			m_Animator3 = GetComponent<Transform>().Find("Flow/Element1/Done/").GetComponent<MeshAnimator>();
-			m_Animator2 = GetComponent<Transform>().Find("Flow/Element2/Hit/").GetComponent<MeshAnimator>();
+			m_HarveyAnimator = GetComponent<Transform>().Find("Flow/Element1/Done/").GetComponent<MeshAnimator>();
+			m_Element2HitAnimator = GetComponent<Transform>().Find("Flow/Element2/Hit/").GetComponent<MeshAnimator>();
 			
 			m_Fire = GetComponent<Transform>().Find("Fire").GetComponent<ParticleSystem>();
 			
@@ -107,7 +107,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 				RandomizeHarveysBehaviour();
 			}
 			
-			if ((animator == m_Animator2) && (animator.CurrentFrame == 4))
+			if ((animator == m_Element2HitAnimator) && (animator.CurrentFrame == 4))
 			{
 				m_RoastState = RoastState.Unknown;
 				
@@ -118,7 +118,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 				m_MarshmellowToss.Play();
 			}
 			
-			if ((animator == m_Animator2) && (animator.CurrentFrame == animator.LastFrame))
+			if ((animator == m_Element2HitAnimator) && (animator.CurrentFrame == animator.LastFrame))
 			{
 				m_RoastRenderer.sharedMaterial.color = MarshMellowColors[0];
 				
@@ -131,7 +131,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 		
 		public override void OnMeshAnimatorStop(MeshAnimator animator)
 		{
-			if ((animator == m_Animator3) && !StopIdleBehavior)
+			if ((animator == m_HarveyAnimator) && !StopIdleBehavior)
 			{
 				Invoke("RandomizeHarveysBehaviour", Random.Range(0.5f, 2f));
 			}
@@ -219,25 +219,25 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 		
 		protected void HarveyBlink()
 		{
-			m_Animator3.Animation = this.HarveyBlinkAsset;
-			m_Animator3.Jump(0);
-			m_Animator3.Play();
+			m_HarveyAnimator.Animation = this.HarveyBlinkAsset;
+			m_HarveyAnimator.Jump(0);
+			m_HarveyAnimator.Play();
 		}
 		
 		protected void HarveyLickLips()
 		{
-			m_Animator3.Animation = this.HarveyLickLipsAsset;
-			m_Animator3.Jump(0);
-			m_Animator3.Play();
+			m_HarveyAnimator.Animation = this.HarveyLickLipsAsset;
+			m_HarveyAnimator.Jump(0);
+			m_HarveyAnimator.Play();
 		}
 		
 		protected void HarveyFireReaction()
 		{
-			this.m_Animator3.Stop();
+			this.m_HarveyAnimator.Stop();
 			
-			this.m_Animator3.Animation = this.HarveyFireReactionAsset;
-			this.m_Animator3.Jump(0);
-			this.m_Animator3.Play();
+			this.m_HarveyAnimator.Animation = this.HarveyFireReactionAsset;
+			this.m_HarveyAnimator.Jump(0);
+			this.m_HarveyAnimator.Play();
 		}
 	}
 }

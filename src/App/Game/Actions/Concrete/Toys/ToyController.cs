@@ -179,7 +179,7 @@ namespace App.Game.Actions.Concrete.Toys {
     //--------------------------------------------------------------------------
     private bool HitTest(Vector2 point) {
       if (m_Collider) {
-        RaycastHit hit; hit = new RaycastHit();
+        RaycastHit hit;
         return m_Collider.Raycast(m_Camera.ScreenPointToRay(point), out hit, 50);
       } return false;
     }

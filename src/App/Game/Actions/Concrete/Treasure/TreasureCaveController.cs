@@ -38,7 +38,6 @@ namespace App.Game.Actions.Concrete.Treasure {
       yield return new WaitForSeconds(1);
       m_Renderer.enabled = true;
       m_Current.a = m_Target.a = 1;
-      m_Target.a = 1;
       m_Material.SetColor("_Color", m_Current);
     }
 

@@ -16,7 +16,7 @@ namespace App.Game.Actions.Concrete.Turtle {
 
     public void LateUpdate() {
       if (m_Renderer.enabled != m_Other.enabled) {
-        m_Renderer.enabled = m_Other.enabled; ;
+        m_Renderer.enabled = m_Other.enabled;
       }
     }
   }
