@@ -28,7 +28,7 @@ public class ShootingStarController : MonoBehaviour
 
 	void Fire ()
 	{
-		GameObject spawnedStar = Instantiate (Star) as GameObject;
+		GameObject spawnedStar = Instantiate (Star);
 		spawnedStar.GetComponent <ShootingStarBehaviour> ().FireStar (Player.transform.position);
 		CallInvoke ();
 	}	

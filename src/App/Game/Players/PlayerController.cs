@@ -919,9 +919,9 @@ namespace App.Game.Players {
 		}
 		
 		private Vector3 ScreenToWorldPoint(Vector2 screenPosition) {
-			var v = (Vector3) screenPosition;
-			v.z = m_Transform.position.z - m_CameraTransform.position.z;
-			return m_Camera.ScreenToWorldPoint(v);
+			var point = (Vector3) screenPosition;
+			point.z = m_Transform.position.z - m_CameraTransform.position.z;
+			return m_Camera.ScreenToWorldPoint(point);
 		}
 	}
 }

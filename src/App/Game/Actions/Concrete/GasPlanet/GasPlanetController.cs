@@ -243,9 +243,9 @@ namespace App.Game.Actions.Concrete.GasPlanet {
         }
 
         private void Shake(float amount) {
-            Vector3 v = new Vector3(Random.Range(0.0f, amount), Random.Range(0.0f, amount), 0.0f);
-            if (m_ContainerTransform.localPosition != v) {
-                m_ContainerTransform.localPosition = v;
+            Vector3 offset = new Vector3(Random.Range(0.0f, amount), Random.Range(0.0f, amount), 0.0f);
+            if (m_ContainerTransform.localPosition != offset) {
+                m_ContainerTransform.localPosition = offset;
             }
         }
         #endregion

@@ -86,8 +86,8 @@ namespace App.Game.Actions.Concrete.Seagull
 			
 			animator.Animation = meshAnimator.Animation;
 			
-			FlyingSeagullController fsc = clone.AddComponent<FlyingSeagullController>();
-			fsc.Direction = (GetComponent<Transform>().localEulerAngles.y > 90f) ? -1 : 1;
+			FlyingSeagullController flyingSeagull = clone.AddComponent<FlyingSeagullController>();
+			flyingSeagull.Direction = (GetComponent<Transform>().localEulerAngles.y > 90f) ? -1 : 1;
 		}
 	}
 }

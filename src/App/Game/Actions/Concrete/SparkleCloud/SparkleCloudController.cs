@@ -12,7 +12,7 @@ namespace App.Game.Actions.Concrete.SparkleCloud
 		
 		private Mesh m_Mesh;
 		
-		private List<Sparkle> m_List;
+		private List<Sparkle> m_Sparkles;
 		
 		private Transform m_Transform;
 		
@@ -37,7 +37,7 @@ namespace App.Game.Actions.Concrete.SparkleCloud
 		
 		private void Start()
 		{
-			this.m_List = new List<Sparkle>();
+			this.m_Sparkles = new List<Sparkle>();
 			
 			this.m_Mesh = GetComponent<MeshFilter>().mesh;
 			this.m_Transform = GetComponent<Transform>();
@@ -54,7 +54,7 @@ namespace App.Game.Actions.Concrete.SparkleCloud
 				sparkle.State = SparkleState.On;
 				sparkle.TwinkleOffset = Random.Range(0f, 1f);
 				
-				this.m_List.Add(sparkle);
+				this.m_Sparkles.Add(sparkle);
 			}
 		}
 		
@@ -64,9 +64,9 @@ namespace App.Game.Actions.Concrete.SparkleCloud
 			
 			bool updateColors = false;
 			
-			for (int i = 0; i < this.m_List.Count; ++i)
+			for (int i = 0; i < this.m_Sparkles.Count; ++i)
 			{
-				Sparkle sparkle = this.m_List[i];
+				Sparkle sparkle = this.m_Sparkles[i];
 				
 				if (sparkle.State == SparkleState.On)
 				{
@@ -75,7 +75,7 @@ namespace App.Game.Actions.Concrete.SparkleCloud
 						sparkle.State = SparkleState.Disappear;
 					}
 					else
-					if (i < (int) (this.m_TwinkleRatio * this.m_List.Count))
+					if (i < (int) (this.m_TwinkleRatio * this.m_Sparkles.Count))
 					{
 						// twinkle
 						Color color = Color.Lerp(sparkle.ColorOn, Color.clear, Mathf.Abs(Mathf.Sin(Time.time + sparkle.TwinkleOffset)));

@@ -26,7 +26,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 		
 		public Color[] MarshMellowColors;
 		
-		protected MeshAnimator m_Animator;
+		protected MeshAnimator m_Element1HitAnimator;
 		
 		protected MeshAnimator m_Element2HitAnimator;
 		
@@ -54,7 +54,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 		{
 			base.Awake();
 			
-			m_Animator = GetComponent<Transform>().Find("Flow/Element1/Hit/").GetComponent<MeshAnimator>();
+			m_Element1HitAnimator = GetComponent<Transform>().Find("Flow/Element1/Hit/").GetComponent<MeshAnimator>();
 			m_HarveyAnimator = GetComponent<Transform>().Find("Flow/Element1/Done/").GetComponent<MeshAnimator>();
 			m_Element2HitAnimator = GetComponent<Transform>().Find("Flow/Element2/Hit/").GetComponent<MeshAnimator>();
 			
@@ -97,7 +97,7 @@ namespace App.Game.Actions.Concrete.SunMarshmellow
 		
 		public override void OnMeshAnimatorFrame(MeshAnimator animator)
 		{
-			if ((animator == m_Animator) && (animator.CurrentFrame == animator.LastFrame))
+			if ((animator == m_Element1HitAnimator) && (animator.CurrentFrame == animator.LastFrame))
 			{
 				m_MarshmellowRoasting.gameObject.SetActive(true);
 				
